@@ -415,7 +415,7 @@ public class EventRankingManager : MonoBehaviour
 		}
 		for (int index = 0; index < this.indexList.Count; index++)
 		{
-			ObveZa.Basic.GameObject.Destroy(this.indexList[index].gameObject);
+			Destroy(this.indexList[index].gameObject);
 		}
 		this.indexList.Clear();
 		// Instantiate copies the active state, so the template is turned on before cloning and

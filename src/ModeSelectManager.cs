@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tapjoy;
 using ZPacket;
 
 public class ModeSelectManager : MonoBehaviour {

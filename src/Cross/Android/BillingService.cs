@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ObveZa.MonoBehaviour.WWW.Json;
 
 namespace Cross.Android
 {
@@ -14,10 +15,10 @@ namespace Cross.Android
                 parameters.Add(userId.ToString());
             }
             parameters.Add("generateId");
-            parameters.Add(Cross.Device.Utility.DeviceId);
+            parameters.Add(Utility.DeviceId);
 
             parameters.Add("countryCode");
-            parameters.Add(Cross.Device.Utility.CountryCodeSimOrLanguage);
+            parameters.Add(Utility.CountryCodeSimOrLanguage);
 
             if (!string.IsNullOrEmpty(price))
             {
@@ -51,7 +52,7 @@ namespace Cross.Android
             }
 
             parameters.Add("appVer");
-            parameters.Add(Cross.Device.Utility.VersionCode.ToString());
+            parameters.Add(Utility.VersionCode.ToString());
 
             if (int01 != null)
             {
@@ -107,7 +108,7 @@ namespace Cross.Android
 
 
 
-            var json_operation = JsonManager.Create("http://billing.example:8080/BillingWeb/rest/billing/reflectPurchase", null, success, failure, @finally, parameters.ToArray());
+            var json_operation = JsonManager.Create("http://billing.example:8080/BillingWeb/rest/billing/reflectPurchase", success, failure, @finally, parameters.ToArray());
             json_operation.Start();
             return (json_operation);
         }

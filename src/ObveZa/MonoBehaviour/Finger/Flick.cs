@@ -50,7 +50,7 @@ namespace ObveZa.MonoBehaviour.Finger {
 
 			if(Input.touchCount < index + 1) return;
 
-			Touch Finger = Input.GetTouch(index);
+			UnityEngine.Touch Finger = Input.GetTouch(index);
 
 			if(Finger.phase == TouchPhase.Began) {
 				if(offset == null) {
