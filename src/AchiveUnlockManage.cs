@@ -63,7 +63,7 @@ public class AchiveUnlockManage : MonoBehaviour {
         {
             _getItemName = LocalizationCustom.Get("700", LocalizationCustom.LocalizeType.Normal);
         }
-        else if (type == AchieveManager.AchieveType.Get)
+        else if ((AchieveManager.AchieveState)type == AchieveManager.AchieveState.Get)
         {
             _getItemName = LocalizationCustom.Get("701", LocalizationCustom.LocalizeType.Normal);
         }

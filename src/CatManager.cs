@@ -2598,7 +2598,7 @@ public class CatManager : MonoBehaviour
             AchieveManager.Achieve achieve = AchieveManager.CheckAchieve(AchieveManager.AchieveType.Stroke, StrokeNum);
             // The per-bird stroke count is stored and read back even while zoomed out. Only the
             // global counters are skipped.
-            thisStrokeNum = SaveData.instance.oRMAccess.AddDataState(ORMAccess.CategoryType.Cat, catNo, identityNo, ItemState.Stroke, 1);
+            thisStrokeNum = SaveData.instance.oRMAccess.AddDataState(ORMAccess.CategoryType.Cat, catNo, identityNo, (int)ORMAccess.StateType.Stroke, 1);
 
             Debug.Log("猫ちゃんの撫で総数" + StrokeNum);
 
@@ -2774,7 +2774,7 @@ public class CatManager : MonoBehaviour
                 }
 
                 AchieveManager.Achieve achievement = AchieveManager.CheckAchieve(AchieveManager.AchieveType.Eat, EatNum);
-                thisEatNum = SaveData.instance.oRMAccess.AddDataState(ORMAccess.CategoryType.Cat, catNo, identityNo, ItemState.Eat, 1);
+                thisEatNum = SaveData.instance.oRMAccess.AddDataState(ORMAccess.CategoryType.Cat, catNo, identityNo, (int)ORMAccess.StateType.Eat, 1);
 
                 Debug.Log("猫ちゃんの食事総数" + EatNum);
 

@@ -46,7 +46,7 @@ public class CatSkillSelectWindow : MonoBehaviour
 	/// </summary>
 	public static Tbl_User_Item UseCat = null;
 
-	private Boolean use;
+	private Boolean use = true;
 	private Boolean create;
 	/// <summary>
 	/// 愛情度MAXのみの表示
@@ -205,7 +205,7 @@ public class CatSkillSelectWindow : MonoBehaviour
 				}
 
 				//負のキャラは除外
-				if (catList[i] != null && catList[i].use_flag == (Int32)ORMAccess.UseFlagType.Treasure)
+				if (catList[i] != null && catList[i].use_flag == (Int32)ORMAccess.UseFlagType.Sell)
 				{
 					continue;
 				}
@@ -343,7 +343,7 @@ public class CatSkillSelectWindow : MonoBehaviour
 
 		Mst_Cat mstCat = null;
 
-		if (tbl_cat != null && tbl_cat.use_flag == (Int32)ORMAccess.UseFlagType.Treasure)
+		if (tbl_cat != null && tbl_cat.use_flag == (Int32)ORMAccess.UseFlagType.Sell)
 		{
 			return;
 		}
@@ -410,10 +410,10 @@ public class CatSkillSelectWindow : MonoBehaviour
 
 			copy.useFlag = tbl_cat.use_flag;
 
-			if(copy.useFlag == (Int32)ORMAccess.UseFlagType.Item)
+			if(copy.useFlag == (Int32)ORMAccess.UseFlagType.Waiting)
 			{
-				// The Item use flag is shown as No.
-				copy.useFlag = (Int32)ORMAccess.UseFlagType.No;
+				// A waiting bird is shown as owned.
+				copy.useFlag = (Int32)ORMAccess.UseFlagType.Get;
 			}
 
 			copy.nameLabel.text = tbl_cat.name;

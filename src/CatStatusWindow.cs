@@ -483,10 +483,10 @@ public class CatStatusWindow : MonoBehaviour
 	/// </summary>
 	private void StartGoodByeAnimation()
 	{
-		babySprite.CatMotion[(Int32)CatManager.MotionType.Look2].motionTime = 999;
-		babySprite.CatMotion[(Int32)CatManager.MotionType.Look2].loop = true;
-		babySprite.CatMotion[(Int32)CatManager.MotionType.Look0].motionTime = 999;
-		babySprite.CatMotion[(Int32)CatManager.MotionType.Look0].loop = true;
+		babySprite.CatMotion[(Int32)CatManager.MotionType.Look].motionTime = 999;
+		babySprite.CatMotion[(Int32)CatManager.MotionType.Look].loop = true;
+		babySprite.CatMotion[(Int32)CatManager.MotionType.Look].motionTime = 999;
+		babySprite.CatMotion[(Int32)CatManager.MotionType.Look].loop = true;
 		//赤ちゃん猫の絵はイメージ通り動かないので専用のモーションに戻す
 		this.babySprite.ChangeMotion(CatManager.MotionType.None);
 		this.babySprite.SetDirection(1f);
@@ -627,7 +627,7 @@ public class CatStatusWindow : MonoBehaviour
 		}
 
 		//プレイ中以外は全数-1
-		if (this.catData.use_flag == (Int32)ORMAccess.UseFlagType.Cat)
+		if (this.catData.use_flag == (Int32)ORMAccess.UseFlagType.Cage1)
 		{
 			CageManager.catNum--;
 		}

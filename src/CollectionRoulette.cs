@@ -840,6 +840,7 @@ public class CollectionRoulette : MonoBehaviour {
 				roulette_list.Clear();
 			}
 			roulette_list = loadRouletteList.gacca_list;
+			LoadGachaPriceFlag = false;
 			RouletteBonusFlag = true;
 		}
 	}

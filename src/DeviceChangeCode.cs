@@ -127,6 +127,7 @@ public class DeviceChangeCode : MonoBehaviour {
 	private void SaveUserStatusFailure(JsonOperation jo) {
 		MainManager.instance.SaveUserStatusFailure(jo);
 		Debug.Log ("セーブ失敗");
+		load = false;
 	}
 	
 	/// <summary>

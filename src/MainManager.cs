@@ -177,6 +177,9 @@ public class MainManager : MonoBehaviour {
 		}
 		instance = this;
 		DontDestroyOnLoad(gameObject);
+		// The device's identity, which every request to the server sends.
+		Global.deviceId = Utility.DeviceId;
+		Global.country = Utility.CountryCode;
 		if (fillter != null) {
 			fillter.SetActive(displayFillter);
 		}

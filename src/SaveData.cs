@@ -348,6 +348,8 @@ public class SaveData : MonoBehaviour
 			StampGetList.Add(0);
 		}
 		saleRestTimeList = ParseSaleRestTime(ReadStr(KeySaleRestTime));
+		// The login roulette's cooldown, kept in the PlayerPrefs key LoginBonus also writes
+		RouletteManager.RouletteTimer = PlayerPrefs.GetFloat(RouletteManager.RouletteTimerKey, 0f);
 
 		tbl_user_catList = LoadCatList();
 		LoadDressList();
@@ -367,6 +369,8 @@ public class SaveData : MonoBehaviour
 			}
 		}
 		LoadCouplingCat();
+		// この起動を1ログインとして数える (the records' and the header's login count)
+		data.loginTotal++;
 		Save();
 	}
 
@@ -412,6 +416,7 @@ public class SaveData : MonoBehaviour
 			sale += saleRestTimeList[i].id.ToString(CultureInfo.InvariantCulture) + ":" + saleRestTimeList[i].restTime.ToString("R", CultureInfo.InvariantCulture) + ";";
 		}
 		WriteStr(KeySaleRestTime, sale);
+		PlayerPrefs.SetFloat(RouletteManager.RouletteTimerKey, RouletteManager.RouletteTimer);
 		WriteStr(KeySaveTime, DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture));
 	}
 
@@ -624,6 +629,7 @@ public class SaveData : MonoBehaviour
 		data.saleTimer = CountDown(data.saleTimer, seconds);
 		data.packageTimer = CountDown(data.packageTimer, seconds);
 		data.dustTimer = CountDown(data.dustTimer, seconds);
+		RouletteManager.RouletteTimer = CountDown(RouletteManager.RouletteTimer, seconds);
 		// -1 = no countdown started; it stops at 0, which lets the lock open by time
 		if (data.playLockTimer > 0f) {
 			data.playLockTimer = CountDown(data.playLockTimer, seconds);

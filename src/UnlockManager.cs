@@ -181,7 +181,7 @@ public class UnlockManager : MonoBehaviour {
 		StageModeManager.InitMstCat (ref mstCat, stage);
 
 		if (mstCat != null) {
-			Tbl_User_Item dataItem = SaveData.instance.oRMAccess.GetDataItemOne(ORMAccess.CategoryType.Cat, mstCat.image_id);
+			Tbl_User_Item dataItem = SaveData.instance.oRMAccess.GetDataItemOne(ORMAccess.CategoryType.Cat, mstCat.image_id, 0);
 			// The popup shows only when a user item record exists for this cat's image_id.
 			if (dataItem != null) {
 				UnlockCat (mstCat.image_id);

@@ -14,10 +14,18 @@ public abstract class TestHost : IDisposable
 
 	protected TestHost()
 	{
-		EngineHost.Reset(true);
+		Restart();
 		dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		EngineHost.PersistentDataPath = dataPath;
+	}
+
+	/// <summary>The app closed and started again: no objects, and the once-per-process flags cleared.</summary>
+	protected static void Restart()
+	{
+		EngineHost.Reset(true);
+		ResetStatic(typeof(ORMAccess), "objCreated", false);
+		ResetStatic(typeof(ORMAccessMst), "objCreated", false);
 	}
 
 	/// <summary>An inactive object, so the test can set the fields the scene would before Awake.</summary>
@@ -30,6 +38,11 @@ public abstract class TestHost : IDisposable
 			go.transform.parent = parent;
 		}
 		return go;
+	}
+
+	protected static void ResetStatic(Type type, string field, object value)
+	{
+		type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(null, value);
 	}
 
 	public virtual void Dispose()

@@ -278,6 +278,17 @@ namespace UnityEngine
 				foreach (object item in list) copy.Add(Remap(item, map));
 				return copy;
 			}
+			// A [Serializable] class of the game is copied by value, as Unity's serializer does, so a clone
+			// never shares it with its original; delegates are not serialized, so the copy holds none.
+			if (vt.IsClass && vt.IsSerializable && !typeof(Delegate).IsAssignableFrom(vt)
+				&& vt.Assembly != typeof(object).Assembly && vt.Assembly != typeof(Object).Assembly)
+			{
+				object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
+				for (Type t = vt; t != null && t != typeof(object); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						f.SetValue(copy, typeof(Delegate).IsAssignableFrom(f.FieldType) ? null : Remap(f.GetValue(value), map));
+				return copy;
+			}
 			return value;
 		}
 

@@ -150,10 +150,19 @@ namespace UnityEngine
 				if (!now.Contains(pair)) SendTrigger(pair, "OnTriggerExit");
 		}
 
+		// To each collider's object and, as Unity does, to the object of its Rigidbody when that is a parent.
 		static void SendTrigger((Collider a, Collider b) pair, string message)
 		{
-			if (pair.a && pair.a.gameObject.activeInHierarchy) Messages.SendToObject(pair.a.gameObject, message, pair.b);
-			if (pair.b && pair.b.gameObject.activeInHierarchy) Messages.SendToObject(pair.b.gameObject, message, pair.a);
+			SendTrigger(pair.a, pair.b, message);
+			SendTrigger(pair.b, pair.a, message);
+		}
+
+		static void SendTrigger(Collider self, Collider other, string message)
+		{
+			if (!self || !self.gameObject.activeInHierarchy) return;
+			Messages.SendToObject(self.gameObject, message, other);
+			Rigidbody body = self.attachedRigidbody;
+			if (body != null && body.gameObject != self.gameObject) Messages.SendToObject(body.gameObject, message, other);
 		}
 
 		internal static void ResetTriggers() { s_Touching.Clear(); }
