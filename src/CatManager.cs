@@ -1852,7 +1852,7 @@ public class CatManager : MonoBehaviour
                     ChangeMotionRandom();
                 }
             }
-            else
+            else if (!fatFlag || !CheckFat())
             {
                 //おもちゃを追いかけた時にボールの位置を猫の近くまでさせる
                 if (catMotion[motionNo].nextMotionType == MotionType.ChaseToy)
@@ -3961,7 +3961,7 @@ public class CatManager : MonoBehaviour
     //止まり木に止まる処理
     bool CheckParch()
     {
-        int catNum = CheckParchCat();      //水を飲んでいる猫の数を取得
+        int catNum = CheckParchCat();      //止まり木に止まっている猫の数を取得
 
         //お互いがつかんでいないフラグ、止まり木があるか
         if (!CheckDoubleTouchCome() || cageManager == null || catNum >= 5 || cageManager.pool.stationaryMove.catchFlag || CheckStroke())
@@ -4045,7 +4045,7 @@ public class CatManager : MonoBehaviour
             {
                 continue;
             }
-            if (catList[i].drinkWaterFlag)
+            if (catList[i].parchFlag)
             {
                 num++;
             }
@@ -4115,7 +4115,7 @@ public class CatManager : MonoBehaviour
         int catNum = CheckBallCat();      //おもちゃを見ている猫の数を取得
 
         //お互いがつかんでいないフラグ、おもちゃを見ている猫がいるか
-        if (!CheckDoubleTouchCome() || cageManager == null || catNum >= 1 || cageManager.pool.stationaryMove.catchFlag || CheckStroke())
+        if (!CheckDoubleTouchCome() || cageManager == null || catNum >= 1 || cageManager.toy.stationaryMove.catchFlag || CheckStroke())
         {
             return false;
         }

@@ -916,7 +916,7 @@ public class CatSelectWindow : MonoBehaviour
             }
             else {
                 scale = SaveData.instance.oRMAccessMst.GetMstCat(no).size;
-                babyScale = MainManager.NewHamsterBabyScale(no) * 0.01f;
+                babyScale = MainManager.NewHamsterBabyScale(scale) * 0.01f;
             }
 
             // Listed small cats are never born below 0.8 scale.

@@ -44,7 +44,7 @@ public class DiamondShop : MonoBehaviour
 		public bool saleFlag;
 		public int saleNum;
 
-		public DiamondInfo(string productId, int num, string valueEN, int valueJP, string descriptionJP, string descriptionEN,
+		public DiamondInfo(string productId, int valueJP, string valueEN, int num, string descriptionJP, string descriptionEN,
 			string itemSpriteName, int index, string productIdiOS, bool saleFlag, int saleNum)
 		{
 			this.productId = productId;
@@ -425,7 +425,7 @@ public class DiamondShop : MonoBehaviour
 			diamondInfoList = new List<DiamondInfo>();
 			for (int i = 0; i < info.diamond_list.Count; i++) {
 				DiamondList d = info.diamond_list[i];
-				diamondInfoList.Add(new DiamondInfo(d.product_id, d.num, d.price_en ?? string.Empty, d.price_jp, d.des_jp, d.des_en,
+				diamondInfoList.Add(new DiamondInfo(d.product_id, d.price_jp, d.price_en ?? string.Empty, d.num, d.des_jp, d.des_en,
 					d.sprite, i, string.Empty, d.sale_flag != 0, 0));
 			}
 		}

@@ -117,8 +117,6 @@ public class GiftWinodw : MonoBehaviour
 		
 		HideIndexList( indexHistoryList );
 	
-		// jsonOperation is overwritten here, so the success handler reads whichever request was
-		// started last.
 		jsonOperation = JsonManager.Create( URL.RequestPresentList, GetListSuccess, "device_id", Global.deviceId );
 		jsonOperation.Start();
 		
@@ -127,7 +125,7 @@ public class GiftWinodw : MonoBehaviour
 	void GetListSuccess( JsonOperation jo )
 	{
 		
-		Data d = jsonOperation.GetJson< Data >();
+		Data d = jo.GetJson< Data >();
 		CreateIndex( d , indexList );
 		
 		// Unclaimed gifts have no claim time, so that label is cleared.
@@ -174,7 +172,7 @@ public class GiftWinodw : MonoBehaviour
 	void GetHistorySuccess( JsonOperation jo )
 	{
 		
-		Data d = jsonOperation.GetJson< Data >();
+		Data d = jo.GetJson< Data >();
 		CreateIndex( d , indexHistoryList );
 		
 		for( int i = 0; i < indexHistoryList.Count; ++i )

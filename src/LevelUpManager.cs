@@ -44,8 +44,7 @@ public class LevelUpManager : MonoBehaviour {
 		levelText.text = SaveData.instance.data.level + "\u3000→\u3000" + (SaveData.instance.data.level + 1);
 		if(SaveData.instance.nextLevel != null) {
 			itemNumText.text = "x " + SaveData.instance.nextLevel.item_num;
-			// Reward is added and saved before level is incremented; item types other than Diamond
-			// and Coin show a count but grant nothing.
+			// Item types other than Diamond and Coin show a count but grant nothing.
 			switch((ORMAccessMst.ItemType)SaveData.instance.nextLevel.item_type) {
 			case ORMAccessMst.ItemType.Diamond:
 				itemSprite.spriteName = "diamond";
@@ -60,13 +59,13 @@ public class LevelUpManager : MonoBehaviour {
 			if(SaveData.instance.data.chancePoint < 5) {
 				SaveData.instance.data.chancePoint = 5;
 			}
-			SaveData.instance.Save();
 		}
 		else {
 			itemNumText.text = "x 0";
 			itemSprite.gameObject.SetActive(false);
 		}
 		SaveData.instance.data.level++;
+		SaveData.instance.Save();
 		SaveData.instance.LoadLevel();
     }
 

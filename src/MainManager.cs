@@ -17,9 +17,10 @@ public class MainManager : MonoBehaviour {
 
 	/// <summary>
 	/// Sound effects; soundList holds the clip of each at its number. PlaySound components parse
-	/// these names from the inspector.
+	/// these names from the inspector, and take the value 0 (None) for no sound.
 	/// </summary>
 	public enum SoundType {
+		None,
 		TouchSound,
 		BookFlip,
 		ChangeShopCategory,

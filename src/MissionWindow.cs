@@ -45,7 +45,7 @@ public class MissionWindow : MonoBehaviour {
 				return;
 			}
 		}
-		int difficultNumber = WorldManager.GetStageNumber();
+		int difficultNumber = WorldManager.worldMode == WorldManager.Mode.Difficult ? WorldManager.GetStageNumber() : 0;
 		// The same rule for difficult mode, checked against the difficult star list.
 		for (int i = 0, max = TutorialDifficultStageList.Count; i < max; i++) {
 			if (TutorialDifficultStageList[i] == difficultNumber && TutorialDifficultStageList[i] > SaveData.instance.stageStarsData.difficult.Count) {

@@ -179,6 +179,7 @@ public class PackageWindow : MonoBehaviour
 			"app_ver", "1"
 		};
 		JsonOperation ope = JsonManager.Create (URL.InsertUserAction, items);
+		ope.Start();
 	}
 
 

@@ -157,7 +157,7 @@ public class RecordManager : MonoBehaviour {
             recordIndexList[i].transform.localPosition = tempVec;
         }
 
-        UpdateCameraDragColliderHeight(recordIndexList.Count);
+        UpdateCameraDragColliderHeight(recordIndexList.Count, true);
     }
 
     //記録を更新
@@ -258,11 +258,11 @@ public class RecordManager : MonoBehaviour {
         for (int i = 0; i < trophyIndexList.Count; i++) {
             tempVec = trophyIndexList[i].transform.localPosition;
             //原点底部に配置
-            tempVec.y = trophyIndexOriginal.transform.localPosition.y - (i * recordIndexHeight);
+            tempVec.y = trophyIndexOriginal.transform.localPosition.y - (i * trophyIndexHeight);
             trophyIndexList[i].transform.localPosition = tempVec;
         }
 
-        UpdateCameraDragColliderHeight(trophyIndexList.Count);
+        UpdateCameraDragColliderHeight(trophyIndexList.Count, false);
     }
 
     //トロフィーインデックスを追加
@@ -295,10 +295,9 @@ public class RecordManager : MonoBehaviour {
     }
 
     //スクロールの当たり判定の更新
-    void UpdateCameraDragColliderHeight (int indexCount) {
+    void UpdateCameraDragColliderHeight (int indexCount, bool record) {
         // 掛ける大きさ(y)はPrefabのものを流用しています。
-        if (recordWindowFlag) {
-            // The collider resized depends on recordWindowFlag at call time.
+        if (record) {
             tempVec = cameraDragCollider_record.transform.localScale;
             // Height = default + rows × row template scale y. For example, default 2, scale 1 and
             // 4 rows give 6.

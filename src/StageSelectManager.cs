@@ -505,7 +505,6 @@ public class StageSelectManager : MonoBehaviour {
 			{
 				starNum = 0;
 			}
-			// Within this class tapjoystageStarNum is assigned only on this user-stage path.
 			tapjoystageStarNum = starNum;
 			stageNumLabel.text = "CREATE:" + userStage.userName;
 
@@ -517,6 +516,7 @@ public class StageSelectManager : MonoBehaviour {
 			if( stageStars != null && stageStars.Count > stageNumber - 1 ) {
 				starNum = stageStars[stageNumber - 1];
 			}
+			tapjoystageStarNum = starNum;
 			stageNumLabel.text = "Stage:" + stageNumber;
 			StageModeManager.WeeklyEvent=false;
 			StageModeManager.BattleFlag=false;

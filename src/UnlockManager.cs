@@ -48,6 +48,9 @@ public class UnlockManager : MonoBehaviour {
 		if (unlockItemSpriteName != string.Empty) {
 			unlockItemSprite.spriteName = unlockItemSpriteName;
 		}
+		if (unlockItemName != null) {
+			unlockItemName.text = unlockItemItemName;
+		}
 
 		this.unlockPowerText.text = unlockPowerText;
 		this.unlockPowerText.maxLineCount = maxLine;

@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,12 +24,39 @@ public abstract class TestHost : IDisposable
 		EngineHost.PersistentDataPath = dataPath;
 	}
 
-	/// <summary>The app closed and started again: no objects, and the once-per-process flags cleared.</summary>
+	/// <summary>The game's static fields as a new process has them (lists copied, as they are filled in place).</summary>
+	static List<(FieldInfo field, object value)> firstStatics;
+
+	/// <summary>The app closed and started again: no objects, and the game's statics as at its start.</summary>
 	protected static void Restart()
 	{
 		EngineHost.Reset(true);
-		ResetStatic(typeof(ORMAccess), "objCreated", false);
-		ResetStatic(typeof(ORMAccessMst), "objCreated", false);
+		if (firstStatics == null)
+		{
+			firstStatics = typeof(SaveData).Assembly.GetTypes()
+				.Where(t => !t.ContainsGenericParameters)
+				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				.Where(f => !f.IsLiteral && !f.IsInitOnly)
+				.Select(f => (f, Copy(f.GetValue(null))))
+				.ToList();
+		}
+		foreach (var (field, value) in firstStatics)
+		{
+			field.SetValue(null, Copy(value));
+		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array array)
+		{
+			return array.Clone();
+		}
+		if (value is IList || value is IDictionary)
+		{
+			return Activator.CreateInstance(value.GetType(), value);
+		}
+		return value;
 	}
 
 	/// <summary>An inactive object, so the test can set the fields the scene would before Awake.</summary>

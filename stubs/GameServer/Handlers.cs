@@ -96,6 +96,7 @@ namespace GameServer
 				routes[route] = Log;
 			}
 			routes["billing/reflectPurchase"] = ReflectPurchase;
+			routes["twitter/tweet"] = Tweet;
 
 			// facebook invitations
 			routes["user/getFBInvitedFriendIdList"] = r => Obj("friend_id_list", User(r).FacebookInvitedIds);
@@ -244,6 +245,14 @@ namespace GameServer
 		object Log(Req r) {
 			store.Logs.Add(new LogEntry { Route = r.Route, Fields = new Dictionary<string, string>(r.Fields), Time = DateTime.Now });
 			return Ok();
+		}
+
+		/// <summary>A tweet (TwitterService.Tweet): count is how many of that tweet_type the device has sent, this one included.</summary>
+		object Tweet(Req r) {
+			Log(r);
+			int count = store.Logs.Count(l => l.Route == r.Route && l.Fields.GetValueOrDefault("device_id") == r["device_id"]
+				&& l.Fields.GetValueOrDefault("tweet_type") == r["tweet_type"]);
+			return Obj("count", count);
 		}
 
 		object ReflectPurchase(Req r) {

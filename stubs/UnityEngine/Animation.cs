@@ -51,6 +51,16 @@ namespace UnityEngine
 			return (int)h;
 		}
 
+		// Activated or enabled again, it starts its state over, as Unity's does by default.
+		internal override void OnBecameActive() { Restart(); }
+		internal override void OnEnabledChanged() { if (m_Enabled) Restart(); }
+
+		void Restart()
+		{
+			m_StateTime = 0;
+			m_LastUpdate = Time.timeAsDouble;
+		}
+
 		// State time runs in scaled time with speed; brought up to date whenever it is read.
 		void Advance()
 		{

@@ -34,13 +34,56 @@ namespace UnityEngine
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); }
 		public static void Quit() { EngineHost.QuitRequested = true; }
 
-		// Nothing draws: the screenshot is an empty file where Unity would write it (relative paths under persistentDataPath).
+		// Nothing draws: the screenshot is a blank PNG of the screen's size where Unity would write it (relative
+		// paths under persistentDataPath).
 		public static void CaptureScreenshot(string filename)
 		{
 			string path = Path.GetFullPath(Path.IsPathRooted(filename) ? filename : Path.Combine(persistentDataPath, filename));
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllBytes(path, Array.Empty<byte>());
+			File.WriteAllBytes(path, BlankPng(Screen.width, Screen.height));
 			EngineHost.Screenshots.Add(path);
+		}
+
+		// An RGB PNG, all black: header, the rows (each a filter byte and zero pixels) deflated, end.
+		static byte[] BlankPng(int width, int height)
+		{
+			var png = new MemoryStream();
+			png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+			var header = new MemoryStream();
+			WriteInt(header, width);
+			WriteInt(header, height);
+			header.Write(new byte[] { 8, 2, 0, 0, 0 });
+			WriteChunk(png, "IHDR", header.ToArray());
+			var pixels = new MemoryStream();
+			using (var z = new System.IO.Compression.ZLibStream(pixels, System.IO.Compression.CompressionLevel.Fastest, true))
+			{
+				var row = new byte[1 + width * 3];
+				for (int y = 0; y < height; y++) z.Write(row);
+			}
+			WriteChunk(png, "IDAT", pixels.ToArray());
+			WriteChunk(png, "IEND", Array.Empty<byte>());
+			return png.ToArray();
+		}
+
+		static void WriteChunk(Stream png, string type, byte[] data)
+		{
+			WriteInt(png, data.Length);
+			byte[] body = new byte[4 + data.Length];
+			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
+			data.CopyTo(body, 4);
+			png.Write(body);
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in body)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+			WriteInt(png, (int)~crc);
+		}
+
+		static void WriteInt(Stream s, int v)
+		{
+			s.Write(new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v });
 		}
 
 		// ---- scenes ----

@@ -280,7 +280,7 @@ namespace UnityEngine
 			}
 			// A [Serializable] class of the game is copied by value, as Unity's serializer does, so a clone
 			// never shares it with its original; delegates are not serialized, so the copy holds none.
-			if (vt.IsClass && vt.IsSerializable && !typeof(Delegate).IsAssignableFrom(vt)
+			if (vt.IsClass && vt.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(vt)
 				&& vt.Assembly != typeof(object).Assembly && vt.Assembly != typeof(Object).Assembly)
 			{
 				object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);

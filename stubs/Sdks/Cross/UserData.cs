@@ -64,9 +64,12 @@ namespace Cross.Android {
 			get { return Application.persistentDataPath + "/"; }
 		}
 
-		/// <summary>The shared storage root (no trailing slash): a folder under persistentDataPath.</summary>
+		/// <summary>
+		/// The shared storage root (no trailing slash). On Android persistentDataPath is
+		/// &lt;root&gt;/Android/data/&lt;package&gt;/files, so the root is four folders above it.
+		/// </summary>
 		public static string ExternalStorageDirectory {
-			get { return Application.persistentDataPath + "/external"; }
+			get { return Path.GetFullPath(Path.Combine(Application.persistentDataPath, "../../../..")).TrimEnd('/'); }
 		}
 
 		/// <summary>The path of the database file dbName in the app's databases folder.</summary>
