@@ -7,20 +7,11 @@ using Xunit;
 /// <summary>J9 support mail (ContactManager), J10 naming (NameInputWindow, InputName, UIInputCheckIllegal), J11 notice (InformationManager).</summary>
 public class AccountTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 	readonly string serverUrl;
 
 	public AccountTests()
 	{
-		serverUrl = "http://127.0.0.1:" + server.Start();
-		EngineHost.GameServer = serverUrl;
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
+		serverUrl = EngineHost.GameServer;
 	}
 
 	static void Boot()

@@ -7,11 +7,9 @@ using Xunit;
 /// <summary>J42 the achievements (AchieveManager, AchieveBase, AchiveUnlockManage), J43 the records and trophies (RecordManager).</summary>
 public class AchievementTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public AchievementTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		CatManager.StrokeNum = 0;
 		CatManager.EatNum = 0;
 		CatManager.LoveMaxNum = 0;
@@ -19,8 +17,6 @@ public class AchievementTests : TestHost
 
 	public override void Dispose()
 	{
-		server.Stop();
-		EngineHost.GameServer = null;
 		CatManager.StrokeNum = -1;
 		CatManager.EatNum = -1;
 		CatManager.LoveMaxNum = 0;

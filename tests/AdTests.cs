@@ -9,11 +9,9 @@ using Xunit;
 /// <summary>J50: ads (banner layout, title ad, the Tapjoy and CA Reward offer walls); J51: analytics.</summary>
 public class AdTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public AdTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		// The SDKs' state of a new process.
 		Tapjoy.Balance = 0;
 		Tapjoy.OnConnectSuccess = Tapjoy.OnConnectFailure = null;
@@ -39,8 +37,6 @@ public class AdTests : TestHost
 
 	public override void Dispose()
 	{
-		server.Stop();
-		EngineHost.GameServer = null;
 		EngineHost.SystemLanguage = SystemLanguage.Japanese;
 		base.Dispose();
 	}

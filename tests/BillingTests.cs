@@ -8,11 +8,9 @@ using Xunit;
 /// <summary>J49: in-app purchase through a buy button (BillingControllerCustom), the store stand-in and the billing report.</summary>
 public class BillingTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public BillingTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		Store.Pending.Clear();
 		Tapjoy.TrackedPurchases.Clear();
 		DiamondShop.diamondInfoList.Clear();
@@ -23,13 +21,6 @@ public class BillingTests : TestHost
 		DiamondShop.ABTest_Starter_Flag = 0;
 		DiamondShop.ABTest_Starter_A = 0;
 		DiamondShop.ABTest_Starter_B = 1;
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
 	}
 
 	/// <summary>The first scene up to Title, with the user id the server gave, and the shop's products loaded from the server.</summary>

@@ -6,18 +6,10 @@ using Xunit;
 /// <summary>J18 bird grid, J20 bird status, J21 skill bird.</summary>
 public class BirdWindowTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
-
-	public BirdWindowTests()
-	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
-	}
 
 	public override void Dispose()
 	{
 		CatSkillSelectWindow.UseCat = null;
-		server.Stop();
-		EngineHost.GameServer = null;
 		base.Dispose();
 	}
 

@@ -6,18 +6,10 @@ using Xunit;
 /// <summary>J19 breeding: the breeding grid, the start, SaveData's countdown, the birth.</summary>
 public class BreedingTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
-
-	public BreedingTests()
-	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
-	}
 
 	public override void Dispose()
 	{
 		Time.timeScale = 1f;
-		server.Stop();
-		EngineHost.GameServer = null;
 		base.Dispose();
 	}
 

@@ -36,11 +36,8 @@ public abstract class CageHost : TestHost
 	/// <summary>Adds the banner (BannerAdBalance) that shifts the cage up when it is shown.</summary>
 	protected bool withBanner;
 
-	protected readonly GameServer.Server server = new GameServer.Server();
-
 	protected CageHost()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		// The server domain is drawn once a run; drawn here, so a test's seeded draws don't depend on
 		// which test ran first.
 		ObveZa.MonoBehaviour.WWW.Json.URL.GetDomain();
@@ -83,8 +80,6 @@ public abstract class CageHost : TestHost
 
 	public override void Dispose()
 	{
-		server.Stop();
-		EngineHost.GameServer = null;
 		// Statics a test may have changed, back as other tests expect them.
 		DiamondShop.BannerDisp = true;
 		VisitManager.VisitMode = false;

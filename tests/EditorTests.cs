@@ -9,7 +9,6 @@ using Xunit;
 /// </summary>
 public class EditorTests : StageHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 	CreateStageModeManager editor;
 	CreateBlockManager cells;
 	readonly Dictionary<int, Palette> palettes = new Dictionary<int, Palette>();
@@ -19,19 +18,11 @@ public class EditorTests : StageHost
 
 	public EditorTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		BannerObject.bannerviewCount = 0;
 		CreateStageModeManager.createStageData = null;
 		// A player who has played the first stage.
 		SaveData.instance.data.stageStars.Add(3);
 		EngineHost.RegisterScene("CreateStage", BuildEditor);
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
 	}
 
 	static GameObject Child(string name, Transform parent, bool active = true)

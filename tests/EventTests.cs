@@ -10,19 +10,10 @@ using Xunit;
 /// </summary>
 public class EventTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public EventTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		HeaderTests.FreshStatics();
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
 	}
 
 	static readonly string Rank = LocalizationCustom.Get("465");

@@ -10,19 +10,10 @@ using Random = UnityEngine.Random;
 /// <summary>J44: the header bar (Header) on the stage map and in the cage; J48: the no-life prompt (NoLifeWindow).</summary>
 public class HeaderTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public HeaderTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		FreshStatics();
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
 	}
 
 	/// <summary>The statics a new process starts with, for the ones these jobs read or set.</summary>

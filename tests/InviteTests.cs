@@ -6,19 +6,6 @@ using Xunit;
 /// <summary>J8: the invite reward tiers and entering a friend's invite code (InviteManager).</summary>
 public class InviteTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
-
-	public InviteTests()
-	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
-	}
 
 	static void Boot()
 	{

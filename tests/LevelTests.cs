@@ -7,12 +7,6 @@ using Xunit;
 /// <summary>J22 training level and stamina, J23 player level from stars, J24 stamp card, J25 stage-clear unlocks.</summary>
 public class LevelTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
-
-	public LevelTests()
-	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
-	}
 
 	public override void Dispose()
 	{
@@ -22,8 +16,6 @@ public class LevelTests : TestHost
 		StageData.stageNumber = 1;
 		Event1StageData.stageNumber = 1;
 		StageSelectManager.ItemDefaultUseNo = BlockManager.Type.Total;
-		server.Stop();
-		EngineHost.GameServer = null;
 		base.Dispose();
 	}
 

@@ -9,18 +9,14 @@ using Xunit;
 /// <summary>J40 the daily login bonus (LoginBonus), J41 the gift box (GiftWinodw, GiftIndex).</summary>
 public class LoginBonusTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public LoginBonusTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		RouletteManager.roulette_list = new List<RouletteManager.RouletteList>();
 	}
 
 	public override void Dispose()
 	{
-		server.Stop();
-		EngineHost.GameServer = null;
 		RouletteManager.roulette_list = new List<RouletteManager.RouletteList>();
 		LoginBonus.isBonus = false;
 		base.Dispose();

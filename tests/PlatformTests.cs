@@ -12,11 +12,9 @@ using Shares = SocialConnector.SocialConnector;
 /// <summary>J52: screenshot and share; J53: back key and quit; J54: sound and small UI helpers.</summary>
 public class PlatformTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public PlatformTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		// As on the device: the app's folder under the shared storage (here the test's folder).
 		EngineHost.PersistentDataPath = Path.Combine(dataPath, "Android/data/com.example.bird_life/files");
 		Shares.Shares.Clear();
@@ -39,8 +37,6 @@ public class PlatformTests : TestHost
 
 	public override void Dispose()
 	{
-		server.Stop();
-		EngineHost.GameServer = null;
 		EngineHost.SystemLanguage = SystemLanguage.Japanese;
 		base.Dispose();
 	}

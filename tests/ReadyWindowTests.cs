@@ -9,19 +9,10 @@ using Xunit;
 /// </summary>
 public class ReadyWindowTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public ReadyWindowTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		StageSelectTests.Register();
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
 	}
 
 	[Fact]

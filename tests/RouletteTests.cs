@@ -8,20 +8,16 @@ using Xunit;
 /// <summary>J37 the login and ticket roulette, J38 the collection gacha and album, J39 the wheel mini-game.</summary>
 public class RouletteTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 	// The gacha's built-in table, before a server's list replaces (and empties) it.
 	static readonly List<CollectionRoulette.RouletteList> BuiltInGacha = new List<CollectionRoulette.RouletteList>(CollectionRoulette.roulette_list);
 
 	public RouletteTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		NewProcess();
 	}
 
 	public override void Dispose()
 	{
-		server.Stop();
-		EngineHost.GameServer = null;
 		NewProcess();
 		// The gacha's catalogue entry as the build has it.
 		BuyDiamondButton.itemList[(int)BuyDiamondButton.ItemType.CollectionRoulette].itemPrice = 300;
@@ -440,8 +436,8 @@ public class RouletteTests : TestHost
 		var log = ItemLogs("5").Single();
 		Assert.Equal("73", log.Form["item_category"]);
 		Assert.Equal(piece.ToString(), log.Form["item_id"]);
-		// Segment 10 of 110 times piece 50 of 100, per mille.
-		Assert.Equal(((int)(10f / 110f * 0.5f * 1000f)).ToString(), log.Form["item_state02"]);
+		// Segment 10 of 100 times piece 50 of 100, per mille.
+		Assert.Equal("50", log.Form["item_state02"]);
 
 		// The album marks the new piece once.
 		album.OpenCollectionWindow();

@@ -12,11 +12,9 @@ using Xunit;
 /// </summary>
 public class SaleTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public SaleTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		Cross.Android.Store.Pending.Clear();
 		DiamondShop.diamondInfoList = new List<DiamondShop.DiamondInfo>();
 		DiamondShop.saleList = new List<DiamondShop.SaleInfo>();
@@ -27,13 +25,6 @@ public class SaleTests : TestHost
 		// The first scene up to Title, with the user the server registered.
 		Example.FirstScene.Build();
 		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
 	}
 
 	// ---- the scene ----

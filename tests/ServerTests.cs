@@ -8,19 +8,10 @@ using Xunit;
 /// <summary>J6: the request engine against the game server stand-in.</summary>
 public class ServerTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public ServerTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		new GameObject("JsonManager").AddComponent<JsonManager>();
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
 	}
 
 	static int? Domain()

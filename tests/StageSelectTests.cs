@@ -11,19 +11,10 @@ using Xunit;
 /// </summary>
 public class StageSelectTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 
 	public StageSelectTests()
 	{
-		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		Register();
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
 	}
 
 	[Fact]

@@ -15,10 +15,13 @@ using Xunit;
 public abstract class TestHost : IDisposable
 {
 	protected readonly string dataPath;
+	/// <summary>The game server stand-in on a free loopback port; the engine sends every request to it.</summary>
+	protected readonly GameServer.Server server = new GameServer.Server();
 
 	protected TestHost()
 	{
 		Restart();
+		EngineHost.GameServer = "http://127.0.0.1:" + server.Start();
 		dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
 		EngineHost.PersistentDataPath = dataPath;
@@ -33,16 +36,38 @@ public abstract class TestHost : IDisposable
 		EngineHost.Reset(true);
 		if (firstStatics == null)
 		{
-			firstStatics = typeof(SaveData).Assembly.GetTypes()
+			// The game's and the outside kits' (the engine's own are Reset's).
+			firstStatics = new[] { typeof(SaveData), typeof(UILabel), typeof(TapjoyUnity.Tapjoy) }
+				.SelectMany(t => t.Assembly.GetTypes())
 				.Where(t => !t.ContainsGenericParameters)
 				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				.Where(f => !f.IsLiteral && !f.IsInitOnly)
+				.Where(f => !f.IsLiteral && (!f.IsInitOnly || (f.GetValue(null) is IList && !(f.GetValue(null) is Array)) || f.GetValue(null) is IDictionary))
 				.Select(f => (f, Copy(f.GetValue(null))))
 				.ToList();
 		}
 		foreach (var (field, value) in firstStatics)
 		{
-			field.SetValue(null, Copy(value));
+			if (!field.IsInitOnly)
+			{
+				field.SetValue(null, Copy(value));
+			}
+			else if (field.GetValue(null) is IList list)
+			{
+				list.Clear();
+				foreach (object item in (IList)value)
+				{
+					list.Add(item);
+				}
+			}
+			else
+			{
+				var dictionary = (IDictionary)field.GetValue(null);
+				dictionary.Clear();
+				foreach (DictionaryEntry entry in (IDictionary)value)
+				{
+					dictionary.Add(entry.Key, entry.Value);
+				}
+			}
 		}
 	}
 
@@ -78,6 +103,8 @@ public abstract class TestHost : IDisposable
 
 	public virtual void Dispose()
 	{
+		server.Stop();
+		EngineHost.GameServer = null;
 		EngineHost.Reset(true);
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}

@@ -6,20 +6,11 @@ using Xunit;
 /// <summary>J7: device transfer with a change code (DeviceChangeCode, Service, MainManager).</summary>
 public class TransferTests : TestHost
 {
-	readonly GameServer.Server server = new GameServer.Server();
 	readonly string serverUrl;
 
 	public TransferTests()
 	{
-		serverUrl = "http://127.0.0.1:" + server.Start();
-		EngineHost.GameServer = serverUrl;
-	}
-
-	public override void Dispose()
-	{
-		server.Stop();
-		EngineHost.GameServer = null;
-		base.Dispose();
+		serverUrl = EngineHost.GameServer;
 	}
 
 	/// <summary>The first scene, run until the title has faded in.</summary>
