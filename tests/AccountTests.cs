@@ -14,19 +14,6 @@ public class AccountTests : TestHost
 		serverUrl = EngineHost.GameServer;
 	}
 
-	static void Boot()
-	{
-		Example.FirstScene.Build();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
-	}
-
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);

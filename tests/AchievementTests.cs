@@ -23,12 +23,6 @@ public class AchievementTests : TestHost
 		base.Dispose();
 	}
 
-	static void Boot()
-	{
-		Example.FirstScene.Build();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
-	}
-
 	static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);

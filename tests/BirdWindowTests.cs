@@ -354,13 +354,6 @@ public class BirdWindowTests : TestHost
 		return window;
 	}
 
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	/// <summary>A bird in the cage with its love full (the master's strokes and meals).</summary>
 	static void LovedInCage(int catNo)
 	{

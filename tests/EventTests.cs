@@ -73,12 +73,12 @@ public class EventTests : TestHost
 	static WeeklyEventRankingManager WeeklyEvent()
 	{
 		var weekly = HeaderTests.EventManager<WeeklyEventRankingManager>(null);
-		var help = HeaderTests.Add<HelpManager>(weekly.gameObject, "Help");
+		var help = Add<HelpManager>(weekly.gameObject, "Help");
 		HeaderTests.Wire(help);
 		help.helpStatusList.Add(new HelpManager.HelpStatus { paperMax = 10, tabSpriteList = new List<UISprite>(), tabLabelList = new List<UILabel>() });
 		weekly.helpManager = help;
-		var shop = HeaderTests.Add<TicketExchangeWindow>(weekly.gameObject, "TicketExchangeWindow");
-		shop.birdItemBase = HeaderTests.Add<BirdItem>(shop.gameObject, "BirdItem");
+		var shop = Add<TicketExchangeWindow>(weekly.gameObject, "TicketExchangeWindow");
+		shop.birdItemBase = Add<BirdItem>(shop.gameObject, "BirdItem");
 		HeaderTests.Wire(shop.birdItemBase);
 		shop.birdItemList = new List<BirdItem>();
 		HeaderTests.Wire(shop);
@@ -90,7 +90,7 @@ public class EventTests : TestHost
 	[Fact]
 	public void NormalEventShowsItsRewardsHowToAndBoardAndRanksTheScoreSent()
 	{
-		HeaderTests.Boot();
+		Boot();
 		Rival("rival-a", "Aoi", "normal", 3, 500);
 		Rival("rival-b", "Ren", "normal", 3, 200);
 		EventRankingManager erm = null;
@@ -139,7 +139,7 @@ public class EventTests : TestHost
 	[Fact]
 	public void EventBoardIsClampedToWhatTheBoardHolds()
 	{
-		HeaderTests.Boot();
+		Boot();
 		EventRankingManager erm = null;
 		HeaderTests.Load("StageSelect000", () => erm = NormalEvent());
 		Assert.True(EngineHost.RunUntil(() => Rows(erm.rewardIndexOriginal).Length == 3, 600));
@@ -169,7 +169,7 @@ public class EventTests : TestHost
 	public void AccumulationEventStartsItsTotalAgainSendsEveryTotalAndResendsAnUnsentOne()
 	{
 		Info("normal")["rankingType02"] = 2;
-		HeaderTests.Boot();
+		Boot();
 		var data = SaveData.instance.data;
 		data.eventId = 2;
 		data.eventScore = 40;
@@ -202,7 +202,7 @@ public class EventTests : TestHost
 	[Fact]
 	public void RankingIsKeptForTenMinutesAndDroppedWhenAScoreIsSent()
 	{
-		HeaderTests.Boot();
+		Boot();
 		Rival("rival-a", "Aoi", "normal", 3, 500);
 		EventRankingManager erm = null;
 		HeaderTests.Load("StageSelect000", () => erm = NormalEvent());
@@ -232,7 +232,7 @@ public class EventTests : TestHost
 	[Fact]
 	public void RankingRowsAreReusedWhileTheListScrolls()
 	{
-		HeaderTests.Boot();
+		Boot();
 		for (int i = 0; i < 25; i++)
 		{
 			Rival("rival-" + i, "P" + (i + 1), "normal", 3, 1000 - i);
@@ -273,7 +273,7 @@ public class EventTests : TestHost
 		Info("normal")["rankingType03"] = 4;
 		Info("normal")["eventState01"] = 2;
 		Info("normal")["eventState02"] = 5;
-		HeaderTests.Boot();
+		Boot();
 		var save = SaveData.instance;
 		save.data.eventId = 1;
 		save.stageStarsData.eventStage1 = new List<int> { 3, 2 };
@@ -301,14 +301,14 @@ public class EventTests : TestHost
 		// Gone for good.
 		Restart();
 		EngineHost.PersistentDataPath = dataPath;
-		HeaderTests.Boot();
+		Boot();
 		Assert.Empty(SaveData.instance.stageStarsData.eventStage1);
 	}
 
 	[Fact]
 	public void WeeklyEventShowsThisAndLastWeekAndItsTicketBirds()
 	{
-		HeaderTests.Boot();
+		Boot();
 		MainManager.instance.catAtlasList = MainManager.instance.gameObject.AddComponent<CatAtlasList>();
 		Rival("rival-a", "Aoi", "weekly", 12, 300);
 		Rival("rival-old", "Sora", "weekly", 11, 900);
@@ -377,7 +377,7 @@ public class EventTests : TestHost
 	[Fact]
 	public void HeaderOpensTheBattleGuildAndRaceEventWindows()
 	{
-		HeaderTests.Boot();
+		Boot();
 		Header header = null;
 		HeaderTests.Load("StageSelect000", () => header = HeaderWith(h => h.battleEventRankingManager, h => h.guildEventRankingManager, h => h.raceRankingManager));
 		var battle = header.battleEventRankingManager;
@@ -419,7 +419,7 @@ public class EventTests : TestHost
 	{
 		Info("normal")["activeFlag"] = 0;
 		Info("battle")["activeFlag"] = 0;
-		HeaderTests.Boot();
+		Boot();
 		Header header = null;
 		HeaderTests.Load("StageSelect000", () => header = HeaderWith(h => h.eventRankingManager, h => h.battleEventRankingManager));
 		Assert.True(EngineHost.RunUntil(() => Sent("battle/LoadCurrentEvent").Count == 1 && Sent("battle_3/loadEventInfo").Count == 1, 600));
@@ -444,7 +444,7 @@ public class EventTests : TestHost
 	[Fact]
 	public void BackKeyClosesTheOpenEventRanking()
 	{
-		HeaderTests.Boot();
+		Boot();
 		Header header = null;
 		HeaderTests.Load("StageSelect000", () => header = HeaderWith(h => h.eventRankingManager));
 		var erm = header.eventRankingManager;

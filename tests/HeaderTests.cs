@@ -61,24 +61,11 @@ public class HeaderTests : TestHost
 		GuildEventRankingManager.EventId = -1;
 	}
 
-	internal static void Boot()
-	{
-		Example.FirstScene.Build();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
-	}
-
 	/// <summary>Loads scene with the objects build makes, as the engine builds a scene.</summary>
 	internal static void Load(string scene, Action build)
 	{
 		EngineHost.RegisterScene(scene, build);
 		EngineHost.LoadScene(scene);
-	}
-
-	internal static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	internal static T Get<T>(object target, string field)

@@ -22,12 +22,6 @@ public class LoginBonusTests : TestHost
 		base.Dispose();
 	}
 
-	static void Boot()
-	{
-		Example.FirstScene.Build();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
-	}
-
 	/// <summary>The app closes and starts again on the same data.</summary>
 	void Relaunch()
 	{

@@ -38,12 +38,6 @@ public class RouletteTests : TestHost
 		AndroidBackButtonCustom.noBackKeyFlag = false;
 	}
 
-	static void Boot()
-	{
-		Example.FirstScene.Build();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
-	}
-
 	static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);

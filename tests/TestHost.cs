@@ -84,6 +84,21 @@ public abstract class TestHost : IDisposable
 		return value;
 	}
 
+	/// <summary>The first scene, run until the title has faded in.</summary>
+	protected static void Boot()
+	{
+		Example.FirstScene.Build();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
+	}
+
+	/// <summary>A child object of parent with a new T on it.</summary>
+	protected static T Add<T>(GameObject parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
 	/// <summary>An inactive object, so the test can set the fields the scene would before Awake.</summary>
 	protected static GameObject Inactive(string name, Transform parent = null)
 	{

@@ -13,20 +13,6 @@ public class TransferTests : TestHost
 		serverUrl = EngineHost.GameServer;
 	}
 
-	/// <summary>The first scene, run until the title has faded in.</summary>
-	static void Boot()
-	{
-		Example.FirstScene.Build();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
-	}
-
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
-
 	/// <summary>The transfer screen with the inputs, windows and labels its inspector holds.</summary>
 	static DeviceChangeCode Screen()
 	{
