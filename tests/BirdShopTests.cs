@@ -27,31 +27,6 @@ public class BirdShopTests : CageHost
 
 	// ---- the scene ----
 
-	static GameObject Child(string name, Transform parent, bool active = true)
-	{
-		var go = new GameObject(name);
-		go.SetActive(active);
-		go.transform.parent = parent;
-		return go;
-	}
-
-	static UILabel Label(string name, Transform parent)
-	{
-		return Child(name, parent).AddComponent<UILabel>();
-	}
-
-	static UISprite Sprite(string name, Transform parent)
-	{
-		return Child(name, parent).AddComponent<UISprite>();
-	}
-
-	static MessageWindow Window(string name, Transform parent)
-	{
-		MessageWindow window = Child(name, parent).AddComponent<MessageWindow>();
-		window.textMesh = Label("Text", window.transform);
-		return window;
-	}
-
 	/// <summary>The windows the shops open: bird purchase, catalogue purchase, shortage, diamond shop.</summary>
 	void BuildWindows(GameObject root)
 	{

@@ -185,31 +185,11 @@ public abstract class CageHost : TestHost
 
 	// ---- the scene ----
 
-	static GameObject Child(string name, Transform parent, bool active = true)
-	{
-		var go = new GameObject(name);
-		go.SetActive(active);
-		go.transform.parent = parent;
-		return go;
-	}
-
 	static UISprite Sprite(string name, Transform parent, int width = 100, int height = 100)
 	{
 		UISprite sprite = Child(name, parent).AddComponent<UISprite>();
 		sprite.SetDimensions(width, height);
 		return sprite;
-	}
-
-	static UILabel Label(string name, Transform parent)
-	{
-		return Child(name, parent).AddComponent<UILabel>();
-	}
-
-	static MessageWindow Window(string name, Transform parent)
-	{
-		MessageWindow window = Child(name, parent).AddComponent<MessageWindow>();
-		window.textMesh = Label("Text", window.transform);
-		return window;
 	}
 
 	T Furniture<T>(string name, ORMAccess.CategoryType type, Transform parent, Vector2 size) where T : FurnitureManager

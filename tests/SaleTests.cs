@@ -29,31 +29,6 @@ public class SaleTests : TestHost
 
 	// ---- the scene ----
 
-	static GameObject Child(string name, Transform parent, bool active = true)
-	{
-		var go = new GameObject(name);
-		go.SetActive(active);
-		go.transform.parent = parent;
-		return go;
-	}
-
-	static UILabel Label(string name, Transform parent)
-	{
-		return Child(name, parent).AddComponent<UILabel>();
-	}
-
-	static UISprite Sprite(string name, Transform parent)
-	{
-		return Child(name, parent).AddComponent<UISprite>();
-	}
-
-	static MessageWindow Window(string name, Transform parent)
-	{
-		MessageWindow window = Child(name, parent).AddComponent<MessageWindow>();
-		window.textMesh = Label("Text", window.transform);
-		return window;
-	}
-
 	static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);

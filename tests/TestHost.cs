@@ -99,6 +99,33 @@ public abstract class TestHost : IDisposable
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>A child object, as a scene holds its widgets.</summary>
+	protected static GameObject Child(string name, Transform parent, bool active = true)
+	{
+		var go = new GameObject(name);
+		go.SetActive(active);
+		go.transform.parent = parent;
+		return go;
+	}
+
+	protected static UILabel Label(string name, Transform parent)
+	{
+		return Child(name, parent).AddComponent<UILabel>();
+	}
+
+	protected static UISprite Sprite(string name, Transform parent)
+	{
+		return Child(name, parent).AddComponent<UISprite>();
+	}
+
+	/// <summary>A message window with its text label.</summary>
+	protected static MessageWindow Window(string name, Transform parent)
+	{
+		MessageWindow window = Child(name, parent).AddComponent<MessageWindow>();
+		window.textMesh = Label("Text", window.transform);
+		return window;
+	}
+
 	/// <summary>An inactive object, so the test can set the fields the scene would before Awake.</summary>
 	protected static GameObject Inactive(string name, Transform parent = null)
 	{
