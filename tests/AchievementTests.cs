@@ -23,25 +23,6 @@ public class AchievementTests : TestHost
 		base.Dispose();
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
-	static MessageWindow Window(GameObject parent, string name)
-	{
-		var window = Add<MessageWindow>(parent, name);
-		window.textMesh = Add<UILabel>(window.gameObject, "Text");
-		return window;
-	}
-
 	static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);

@@ -35,12 +35,6 @@ public class AdTests : TestHost
 		VisitManager.VisitMode = false;
 	}
 
-	public override void Dispose()
-	{
-		EngineHost.SystemLanguage = SystemLanguage.Japanese;
-		base.Dispose();
-	}
-
 	static SaveData.PlayerData Boot()
 	{
 		Example.FirstScene.Build();

@@ -51,11 +51,6 @@ public class LevelTests : TestHost
 		return go;
 	}
 
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
 	static MessageWindow Window(GameObject parent, string name)
 	{
 		var go = Child(parent, name, false);

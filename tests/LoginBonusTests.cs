@@ -30,25 +30,6 @@ public class LoginBonusTests : TestHost
 		Boot();
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
-	static MessageWindow Window(GameObject parent, string name)
-	{
-		var window = Add<MessageWindow>(parent, name);
-		window.textMesh = Add<UILabel>(window.gameObject, "Text");
-		return window;
-	}
-
 	/// <summary>The player on the server, with a welcome present of 500 coins.</summary>
 	GameServer.User Me()
 	{

@@ -35,12 +35,6 @@ public class PlatformTests : TestHost
 		DiamondShop.ResultSocialURLiOS = string.Empty;
 	}
 
-	public override void Dispose()
-	{
-		EngineHost.SystemLanguage = SystemLanguage.Japanese;
-		base.Dispose();
-	}
-
 	static SaveData.PlayerData Boot()
 	{
 		Example.FirstScene.Build();

@@ -38,25 +38,6 @@ public class RouletteTests : TestHost
 		AndroidBackButtonCustom.noBackKeyFlag = false;
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
-	static MessageWindow Window(GameObject parent, string name)
-	{
-		var window = Add<MessageWindow>(parent, name);
-		window.textMesh = Add<UILabel>(window.gameObject, "Text");
-		return window;
-	}
-
 	/// <summary>A wheel's slice template: frame, and the icon with its count that stays upright.</summary>
 	static RouletteTarget Slice(GameObject board)
 	{

@@ -91,6 +91,21 @@ public abstract class TestHost : IDisposable
 		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
 	}
 
+	protected static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>A message window with its text label.</summary>
+	protected static MessageWindow Window(GameObject parent, string name)
+	{
+		var window = Add<MessageWindow>(parent, name);
+		window.textMesh = Add<UILabel>(window.gameObject, "Text");
+		return window;
+	}
+
 	/// <summary>A child object of parent with a new T on it.</summary>
 	protected static T Add<T>(GameObject parent, string name) where T : Component
 	{
@@ -147,6 +162,7 @@ public abstract class TestHost : IDisposable
 	{
 		server.Stop();
 		EngineHost.GameServer = null;
+		EngineHost.SystemLanguage = SystemLanguage.Japanese;
 		EngineHost.Reset(true);
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
