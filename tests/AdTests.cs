@@ -35,21 +35,11 @@ public class AdTests : TestHost
 		VisitManager.VisitMode = false;
 	}
 
-	static SaveData.PlayerData Boot()
+	static new SaveData.PlayerData Boot()
 	{
-		Example.FirstScene.Build();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Title" && !SceneManager2.instance.loading.activeSelf, 600));
+		TestHost.Boot();
 		SaveData.instance.data.user_id = 42;
 		return SaveData.instance.data;
-	}
-
-	static MessageWindow Window(string name)
-	{
-		var go = Inactive(name);
-		var window = go.AddComponent<MessageWindow>();
-		window.textMesh = new GameObject(name + "Text").AddComponent<UILabel>();
-		go.SetActive(true);
-		return window;
 	}
 
 	static void Set(object target, string field, object value)

@@ -98,6 +98,16 @@ public abstract class TestHost : IDisposable
 		return go;
 	}
 
+	/// <summary>A message window at the root, with its text label.</summary>
+	protected static MessageWindow Window(string name)
+	{
+		var go = Inactive(name);
+		var window = go.AddComponent<MessageWindow>();
+		window.textMesh = new GameObject(name + "Text").AddComponent<UILabel>();
+		go.SetActive(true);
+		return window;
+	}
+
 	/// <summary>A message window with its text label.</summary>
 	protected static MessageWindow Window(GameObject parent, string name)
 	{
