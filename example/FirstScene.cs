@@ -23,6 +23,13 @@ namespace Example
 			mst.dbManager = masterDb;
 			master.SetActive(true);
 
+			// The older app's database: a player taken over from it is not new.
+			var hamster = Inactive("HamsterData");
+			var hamsterDb = hamster.AddComponent<SimpleSQLManager>();
+			hamsterDb.databaseFile = Resources.Load<TextAsset>("hamster");
+			hamster.AddComponent<ORMAccessHamster>().dbManager = hamsterDb;
+			hamster.SetActive(true);
+
 			// The player's data, kept in the user database.
 			var save = Inactive("SaveData");
 			var userDb = save.AddComponent<SimpleSQLManager>();
@@ -37,6 +44,14 @@ namespace Example
 			var mainManager = main.AddComponent<MainManager>();
 			mainManager.fillter = new GameObject("Fillter");
 			mainManager.fillter.transform.parent = main.transform;
+			mainManager.informationDialog = Window(main, "InformationDialog");
+			mainManager.reviewWindow = Window(main, "ReviewWindow");
+			mainManager.getWindow = Window(main, "GetWindow");
+			// The banner ad, shown from the start: the stage editor closes it, the next cage or stage select plays it.
+			var banner = new GameObject("Banner");
+			banner.transform.parent = main.transform;
+			banner.AddComponent<Cross.Android.Ad.AdController>();
+			banner.AddComponent<BannerObject>();
 			main.SetActive(true);
 
 			new GameObject("JsonManager").AddComponent<JsonManager>();
@@ -58,6 +73,16 @@ namespace Example
 			fade.SetActive(true);
 
 			new GameObject("StartManager").AddComponent<StartManager>();
+		}
+
+		static MessageWindow Window(GameObject parent, string name)
+		{
+			var go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			var window = go.AddComponent<MessageWindow>();
+			window.textMesh = new GameObject("Text").AddComponent<UILabel>();
+			window.textMesh.transform.parent = go.transform;
+			return window;
 		}
 
 		static GameObject Inactive(string name)

@@ -233,15 +233,6 @@ public class AccountTests : TestHost
 
 	#region J11 notice
 
-	/// <summary>The dialogs MainManager holds, which the notice waits for.</summary>
-	static void Dialogs()
-	{
-		var main = MainManager.instance;
-		main.informationDialog = Add<MessageWindow>(main.gameObject, "InformationDialog");
-		main.reviewWindow = Add<MessageWindow>(main.gameObject, "ReviewWindow");
-		main.getWindow = Add<MessageWindow>(main.gameObject, "GetWindow");
-	}
-
 	/// <summary>The title's notice: its window, labels and the buttons beside it.</summary>
 	static InformationManager Notice()
 	{
@@ -263,7 +254,6 @@ public class AccountTests : TestHost
 	public void NoticeOpensByItselfOncePerVersion()
 	{
 		Boot();
-		Dialogs();
 		var info = Notice();
 		Assert.True(EngineHost.RunUntil(() => info.button.activeSelf, 600));
 		Assert.Equal("65", server.Requests.Last().Form["app_ver"]);
@@ -275,7 +265,6 @@ public class AccountTests : TestHost
 		Restart();
 		EngineHost.PersistentDataPath = dataPath;
 		Boot();
-		Dialogs();
 		info = Notice();
 		Assert.True(EngineHost.RunUntil(() => info.button.activeSelf, 600));
 		EngineHost.RunFrames(1);
@@ -287,7 +276,6 @@ public class AccountTests : TestHost
 	{
 		// Another dialog is open: not this launch, but the next.
 		Boot();
-		Dialogs();
 		MainManager.instance.reviewWindow.Open();
 		var info = Notice();
 		Assert.True(EngineHost.RunUntil(() => info.button.activeSelf, 600));
@@ -296,7 +284,6 @@ public class AccountTests : TestHost
 		Restart();
 		EngineHost.PersistentDataPath = dataPath;
 		Boot();
-		Dialogs();
 		info = Notice();
 		Assert.True(EngineHost.RunUntil(() => info.window.openFlag, 600));
 

@@ -67,10 +67,11 @@ public abstract class CageHost : TestHost
 		VisitManager.userOuchiInfo = null;
 		ZoomOutButton.zoomeOutFlag = false;
 		StationaryMove.WereHousePosition = -260f;
-		BannerObject.bannerviewCount = 1;
 		DiamondShop.BannerDisp = true;
 
 		Example.FirstScene.Build();
+		// The first scene's first frame: its objects (the banner among them) start before the cage loads.
+		EngineHost.RunFrames(1);
 		var atlases = new GameObject("CatAtlasList");
 		atlases.transform.parent = MainManager.instance.transform;
 		MainManager.instance.catAtlasList = atlases.AddComponent<CatAtlasList>();
@@ -479,6 +480,24 @@ public abstract class CageHost : TestHost
 /// <summary>J12 and J13: the Cage scene placing the birds, and stroking or grabbing a bird.</summary>
 public class CageTests : CageHost
 {
+	[Fact]
+	public void FirstScenesBannerClosedByTheEditorPlaysAgainInTheNextCage()
+	{
+		StageSelectTests.Register();
+		EngineHost.RegisterScene("CreateStage", EditorTests.BuildEditor);
+		LoadCage();
+		EngineHost.LoadScene("StageSelect000");
+		EngineHost.RunFrames(10);
+		// Shown since the first scene: neither plays it again.
+		Assert.Empty(Cross.Android.Ad.AdController.Requests);
+
+		EngineHost.LoadScene("CreateStage");
+		EngineHost.RunFrames(2);
+		LoadCage();
+		Assert.Equal(new[] { "Close", "Play" }, Cross.Android.Ad.AdController.Requests.Select(r => r.Split(' ')[0]));
+		NoExceptions();
+	}
+
 	[Fact]
 	public void CagePlacesTheCagedBirdsFromTheDatabase()
 	{

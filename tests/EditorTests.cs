@@ -9,23 +9,22 @@ using Xunit;
 /// </summary>
 public class EditorTests : StageHost
 {
-	CreateStageModeManager editor;
-	CreateBlockManager cells;
-	readonly Dictionary<int, Palette> palettes = new Dictionary<int, Palette>();
-	MessageWindow errorWindow;
-	MessageWindow tryWindow;
-	TouchMessage tryButton;
+	static CreateStageModeManager editor;
+	static CreateBlockManager cells;
+	static readonly Dictionary<int, Palette> palettes = new Dictionary<int, Palette>();
+	static MessageWindow errorWindow;
+	static MessageWindow tryWindow;
+	static TouchMessage tryButton;
 
 	public EditorTests()
 	{
-		BannerObject.bannerviewCount = 0;
 		CreateStageModeManager.createStageData = null;
 		// A player who has played the first stage.
 		SaveData.instance.data.stageStars.Add(3);
 		EngineHost.RegisterScene("CreateStage", BuildEditor);
 	}
 
-	void BuildEditor()
+	internal static void BuildEditor()
 	{
 		GameObject root = Inactive("UI Root");
 		editor = Child("CreateStageModeManager", root.transform).AddComponent<CreateStageModeManager>();

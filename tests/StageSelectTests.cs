@@ -203,7 +203,6 @@ public class StageSelectTests : TestHost
 		SaveData.StageFreePlay = false;
 		DiamondShop.DifficultStageFree = false;
 		CatManager.StrokeNum = -1;
-		BannerObject.bannerviewCount = 0;
 		TapjoyUnity.Tapjoy.TrackedEvents.Clear();
 		AnalyticsManager.ScreenViews.Clear();
 
@@ -297,12 +296,6 @@ public class StageSelectTests : TestHost
 
 	static void BuildTitle()
 	{
-		// The banner shows from the title on.
-		var banner = Inactive("Banner");
-		banner.AddComponent<Cross.Android.Ad.AdController>();
-		banner.AddComponent<BannerObject>();
-		banner.SetActive(true);
-
 		var root = Inactive("ModeSelect");
 		var mode = root.AddComponent<ModeSelectManager>();
 		mode.window = Window("ModeWindow", root.transform);

@@ -148,6 +148,9 @@ public class TransferTests : TestHost
 		screen.DeviceLoadChangeCode();
 		Assert.True(EngineHost.RunUntil(() => EngineHost.Log.Contains("セーブ失敗"), 600));
 		Assert.False(screen.codeWindow.openFlag);
+		// The first scene's dialog tells the player the connection failed.
+		Assert.True(MainManager.instance.informationDialog.openFlag);
+		Assert.Equal(LocalizationCustom.Get("304"), MainManager.instance.informationDialog.text);
 
 		EngineHost.GameServer = serverUrl;
 		screen.DeviceLoadChangeCode();
