@@ -19,6 +19,8 @@ public class BuyDiamondButton : MonoBehaviour
 		Cross = 4,
 		Slow = 5,
 		MovePlus = 6,
+		Cat = 7,				// 課金の鳥 (mst_cat stage_no -2) for diamonds
+		Coupling = 8,			// 交配の即時終了 (the success method ends the breeding)
 		TrainingStamina = 18,	// スタミナ回復 (price from DiamondShop.RecoveryStaminaPrice)
 		CollectionRoulette = 19,// コレクションガチャ (price and currency from the gacha list)
 		Medicine = 29,			// 薬 (price from DiamondShop.MedicinePrice)
@@ -97,6 +99,9 @@ public class BuyDiamondButton : MonoBehaviour
 		list[(int)ItemType.TrainingStamina] = new ItemInfo(BuyDiamondWindow.Category.None, 0, 5, CurrencyType.Diamond, "stamina", "309");
 		list[(int)ItemType.CollectionRoulette] = new ItemInfo(BuyDiamondWindow.Category.None, 1, 300, CurrencyType.Golds, "roulette_icon", "330");
 		list[(int)ItemType.Medicine] = new ItemInfo(BuyDiamondWindow.Category.None, 1, 5, CurrencyType.Diamond, "medicine", null);
+		list[(int)ItemType.Coupling] = new ItemInfo(BuyDiamondWindow.Category.None, 1, 20, CurrencyType.Diamond, "coupling", null);
+		// Bird 5, also sold for ¥99: about what 100 diamonds for ¥120 make of it.
+		list[(int)ItemType.Cat] = new ItemInfo(BuyDiamondWindow.Category.Cat, 5, 80, CurrencyType.Diamond, BuyDiamondWindow.GetItemSpriteName(BuyDiamondWindow.Category.Cat, 5), null);
 		for (int capacity = 1; capacity <= 11; capacity++) {
 			list[(int)ItemType.CatTypeCapacity + capacity - 1] = new ItemInfo(BuyDiamondWindow.Category.CatTypeCapacity, 1, 10 * capacity, CurrencyType.Diamond, "cat_type_capacity", null);
 		}

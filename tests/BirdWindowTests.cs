@@ -161,6 +161,34 @@ public class BirdWindowTests : TestHost
 		Assert.Equal(BuyDiamondButton.ItemType.CatCapacity + 1, c.select.button.itemType);
 	}
 
+	[Fact]
+	public void BirdSoldForMoneySellsForDiamondsToo()
+	{
+		BirdCage.Boot();
+		var c = BirdCage.Load();
+		c.select.Open();
+		BirdCage.Settle(c.select.catSelectWindow);
+		c.Icon(5).SendMessage("SelectCat");
+		// While the prompt is up it shows the diamond price.
+		EngineHost.RunFrames(5);
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Equal("x80", c.select.catBuyButtonObject.GetComponentInChildren<UILabel>().text);
+
+		// Too few diamonds: refused, nothing changes.
+		SaveData.instance.data.diamondPoint = 79;
+		c.select.diamondButton.SendMessage("OnClick");
+		Assert.True(c.buyWindow.window.openFlag);
+		c.buyWindow.SendMessage("Buy");
+		Assert.Equal(79, SaveData.instance.data.diamondPoint);
+		Assert.Null(BirdCage.Row(5, 0));
+
+		SaveData.instance.data.diamondPoint = 100;
+		c.buyWindow.SendMessage("Buy");
+		Assert.Equal(20, SaveData.instance.data.diamondPoint);
+		Assert.Equal((int)ORMAccess.UseFlagType.Get, BirdCage.Row(5, 0).use_flag);
+		Assert.True(EngineHost.RunUntil(() => server.Requests.Any(r => r.Route == "history/insertUserItems" && r.Form["item_id"] == "7"), 600));
+	}
+
 	#endregion
 
 	#region J20 bird status
@@ -448,6 +476,7 @@ internal class BirdCage
 	public CouplingCheckWindow coupling;
 	public NameInputWindow nameInput;
 	public BuyDiamondWindow buyWindow;
+	public BuyDiamondButton finishNow;
 	public MessageWindow levelShortage;
 
 	static BirdCage current;
@@ -556,8 +585,15 @@ internal class BirdCage
 		s.babyButton = Object(s.catSelectWindow.transform, "BabyButton");
 		s.babyBackButton = Object(s.catSelectWindow.transform, "BabyBackButton");
 		s.button = BuyButton(c, "CapacityButton");
-		s.diamondButton = BuyButton(c, "CatBuyButton");
 		s.catBuyButtonObject = Inactive(c.cage.catOverWindow.transform, "CatBuyButton");
+		s.diamondButton = BuyButton(c, "CatDiamondButton");
+		s.diamondButton.transform.parent = s.catBuyButtonObject.transform;
+		s.diamondButton.itemType = BuyDiamondButton.ItemType.Cat;
+		// The breeding's wait view: the button that ends it now.
+		c.finishNow = BuyButton(c, "FinishNowButton");
+		c.finishNow.transform.parent = c.coupling.waitObject.transform;
+		c.finishNow.itemType = BuyDiamondButton.ItemType.Coupling;
+		c.finishNow.buySuccessMethodList.Add(new Cross.CallMethod(s.gameObject, "BuySuccessCoupling"));
 		Set(s, "diamondValueLavel", Object(s.catBuyButtonObject.transform, "Value").AddComponent<UILabel>());
 		s.valueLabel = Object(c.cage.catOverWindow.transform, "Price").AddComponent<UILabel>();
 		s.selectButtonObject = Inactive(c.cage.catOverWindow.transform, "SelectButton");

@@ -124,6 +124,26 @@ public class BreedingTests : TestHost
 	}
 
 	[Fact]
+	public void RunningBreedingEndsNowForDiamonds()
+	{
+		BirdCage.Boot();
+		SaveData.instance.data.level = 3;
+		BirdCage.Give(1);
+		BirdCage.Give(2);
+		var c = StartPair();
+		Assert.True(EngineHost.RunUntil(() => c.coupling.waitObject.activeSelf, 120));
+
+		SaveData.instance.data.diamondPoint = 25;
+		c.finishNow.SendMessage("OnClick");
+		c.buyWindow.SendMessage("Buy");
+		Assert.Equal(5, SaveData.instance.data.diamondPoint);
+		Assert.Equal((int)ORMAccess.UseFlagType.CouplingEnd, BirdCage.Row(1, 0).use_flag);
+		EngineHost.RunFrames(1);
+		Assert.True(c.coupling.finishObject.activeSelf);
+		Assert.True(EngineHost.RunUntil(() => server.Requests.Any(r => r.Route == "history/insertUserItems" && r.Form["item_id"] == "8"), 600));
+	}
+
+	[Fact]
 	public void BreedingNeedsLevelThreeAndRoomForABaby()
 	{
 		BirdCage.Boot();

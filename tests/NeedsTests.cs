@@ -137,7 +137,7 @@ public class NeedsTests : CageHost
 		Assert.True(shopMessageWindow.openFlag);
 		Assert.Equal(BuyDiamondWindow.Category.Wheel, shopWindow.baseCategory);
 		Assert.Equal(new[] { BuyDiamondButton.ItemType.Wheel, BuyDiamondButton.ItemType.Wheel + 1, BuyDiamondButton.ItemType.Wheel + 2 },
-			shopWindow.shopItemList.Select(i => i.itemType));
+			shopWindow.shopItemList.Where(i => i.gameObject.activeSelf).Select(i => i.itemType));
 		feelingWindow.Close();
 		shopMessageWindow.Close();
 		EngineHost.RunFrames(20);
