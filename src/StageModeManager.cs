@@ -59,6 +59,7 @@ public class StageModeManager : MonoBehaviour {
 	public ResultWindow clearWindow;
 	public ResultWindow gameOverWindow;
 	public List<UISprite> resultStars = new List<UISprite>();
+	public LevelMeter levelMeter;		// クリアの星メーター（notStart: ステージの始めの星で始め、クリアで足した星を渡す）
 	public UILabel restTouchLabel;
 
 	public GameObject footerItem;
@@ -120,6 +121,9 @@ public class StageModeManager : MonoBehaviour {
 		boardGoal = !BoardGoalCleared();
 		UseStartItems();
 		SpendLife();
+		if (levelMeter != null) {
+			levelMeter.Init();
+		}
 		gameMode = GameMode.Init;
 		missionWindow.Open();
 	}
@@ -264,8 +268,12 @@ public class StageModeManager : MonoBehaviour {
 		for (int i = 0; i < resultStars.Count; i++) {
 			resultStars[i].spriteName = i < stars ? "result_star_1" : "result_star_2";
 		}
+		int starsBefore = WorldManager.getStageStarsNumAll();
 		SaveResult(stars);
 		clearWindow.Open();
+		if (levelMeter != null) {
+			levelMeter.AddHaveStar(WorldManager.getStageStarsNumAll() - starsBefore);
+		}
 	}
 
 	/// <summary>Stars to the mode's list (Tbl_Stage) and the score; the first clear brings the treasure and the stage's bird.</summary>

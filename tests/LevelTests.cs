@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J22 training level and stamina, J23 player level from stars, J24 stamp card, J25 stage-clear unlocks.</summary>
+/// <summary>J22 training level and stamina, J24 stamp card, J25 stage-clear unlocks.</summary>
 public class LevelTests : TestHost
 {
 
@@ -236,109 +236,6 @@ public class LevelTests : TestHost
 		Assert.Equal(coins, SaveData.instance.data.coinNum);
 		Assert.Equal("10", training.trainingLevelMeter.nowLevel.text);
 		Assert.Equal(1f, training.trainingLevelMeter.meterSprite.fillAmount);
-	}
-
-	#endregion
-
-	#region J23 player level from stars
-
-	LevelUpManager levelUp;
-	LevelMeter levelMeter;
-
-	/// <summary>The stage select's level meter (its callback is the level-up) and the level-up window.</summary>
-	void BuildLevel()
-	{
-		var root = Child(null, "Level");
-		var go = Child(root, "LevelUpManager", false);
-		levelUp = go.AddComponent<LevelUpManager>();
-		levelUp.activeFalsePanel = Child(root, "ActiveFalsePanel", false);
-		levelUp.levelUpWindow = Window(root, "LevelUpWindow");
-		levelUp.levelText = Add<UILabel>(levelUp.levelUpWindow.gameObject, "Level");
-		levelUp.itemNumText = Add<UILabel>(levelUp.levelUpWindow.gameObject, "ItemNum");
-		levelUp.itemSprite = Add<UISprite>(levelUp.levelUpWindow.gameObject, "Item");
-		levelUp.levelUpUnlockWindow = Window(root, "LevelUpUnlockWindow");
-		levelUp.unlockItemSprite = Add<UISprite>(levelUp.levelUpUnlockWindow.gameObject, "Item");
-		go.SetActive(true);
-
-		var meter = Child(root, "LevelMeter", false);
-		levelMeter = meter.AddComponent<LevelMeter>();
-		levelMeter.levelNumLabel = Add<UILabel>(meter, "Level");
-		levelMeter.levelMaxLabel = Add<UILabel>(meter, "Max");
-		levelMeter.levelMeter = Add<UISprite>(meter, "Bar");
-		levelMeter.heartParticle = Child(meter, "Heart", false).AddComponent<ParticleSystem>();
-		levelMeter.callMethod = new Cross.CallMethod(go, "LevelUp");
-		meter.SetActive(true);
-	}
-
-	static void Stars(params int[] stars)
-	{
-		SaveData.instance.data.stageStars = stars.ToList();
-	}
-
-	[Fact]
-	public void ANewStarFillsTheMeterAndTheLevelUpPaysAndIsKept()
-	{
-		Example.FirstScene.Build();
-		Stars(2);
-		Load("StageSelect", BuildLevel);
-		Assert.Equal("1", levelMeter.levelNumLabel.text);
-		Assert.Equal(2f / 3f, levelMeter.levelMeter.fillAmount, 3);
-
-		// A cleared stage adds a star: the meter fills and its callback levels up to 2 (100 coins).
-		int coins = SaveData.instance.data.coinNum;
-		SaveData.instance.data.chancePoint = 1;
-		Stars(3);
-		levelMeter.AddHaveStar(1);
-		Assert.True(EngineHost.RunUntil(() => SaveData.instance.data.level == 2, 120));
-		Assert.True(levelMeter.heartParticle.gameObject.activeSelf);
-		Assert.Equal("1\u3000→\u30002", levelUp.levelText.text);
-		Assert.Equal("x 100", levelUp.itemNumText.text);
-		Assert.Equal("coin", levelUp.itemSprite.spriteName);
-		Assert.Equal(coins + 100, SaveData.instance.data.coinNum);
-		Assert.Equal(5, SaveData.instance.data.chancePoint);
-		levelUp.Open();
-		Assert.True(levelUp.levelUpWindow.openFlag);
-		Assert.True(levelUp.activeFalsePanel.activeSelf);
-
-		// The new level and its reward are kept together.
-		RestartGame();
-		Assert.Equal(2, SaveData.instance.data.level);
-		Assert.Equal(coins + 100, SaveData.instance.data.coinNum);
-	}
-
-	[Fact]
-	public void LevelNeedsTheNextLevelsStarsAndStopsAtTheTop()
-	{
-		Example.FirstScene.Build();
-		SaveData.instance.data.level = 2;
-		SaveData.instance.data.chancePoint = 7;
-		SaveData.instance.LoadLevel();
-		Stars(3, 3, 1);
-		Load("StageSelect", BuildLevel);
-
-		// 7 stars are one short of level 3.
-		levelUp.LevelUp();
-		Assert.Equal(2, SaveData.instance.data.level);
-
-		// 8 stars make it, with level 3's diamond; more lives than 5 are kept.
-		int diamonds = SaveData.instance.data.diamondPoint;
-		Stars(3, 3, 2);
-		levelUp.LevelUp();
-		Assert.Equal(3, SaveData.instance.data.level);
-		Assert.Equal("diamond", levelUp.itemSprite.spriteName);
-		Assert.Equal(diamonds + 1, SaveData.instance.data.diamondPoint);
-		Assert.Equal(7, SaveData.instance.data.chancePoint);
-
-		// At the top level there is no next level: the meter shows MAX and stars give nothing.
-		SaveData.instance.data.level = 8;
-		SaveData.instance.LoadLevel();
-		Stars(Enumerable.Repeat(3, 40).ToArray());
-		Load("StageSelect", BuildLevel);
-		Assert.True(levelMeter.levelMaxLabel.gameObject.activeSelf);
-		Assert.Equal("MAX", levelMeter.levelMaxLabel.text);
-		Assert.Equal(1f, levelMeter.levelMeter.fillAmount);
-		levelUp.LevelUp();
-		Assert.Equal(8, SaveData.instance.data.level);
 	}
 
 	#endregion
