@@ -124,6 +124,8 @@ public class DiamondShop : MonoBehaviour
 	{
 		public List<DiamondList> diamond_list;
 		public List<SaleInfo> sale_list;
+		public int sale_group;			// the sale the server runs: its group, and its time in hours
+		public int sale_time;
 		public List<LoginBonusItem> login_bonus_list;
 		public List<TapjoyAndCAReward> tapjoy_ca_reward_list;
 	}
@@ -431,6 +433,11 @@ public class DiamondShop : MonoBehaviour
 		}
 		if (info.sale_list != null) {
 			saleList = info.sale_list;
+		}
+		// As the login bonus starts its package: only when no sale runs, so a live one is never replaced.
+		if (info.sale_time > 0 && SaveData.instance.data.saleTimer <= 0f) {
+			SaveData.instance.data.saleid = info.sale_group - 1;
+			SaveData.instance.data.saleTimer = 3600 * info.sale_time;
 		}
 		if (info.login_bonus_list != null && info.login_bonus_list.Count > 0) {
 			serverLoginBonusList = info.login_bonus_list;

@@ -174,10 +174,10 @@ public class SaleTests : TestHost
 	[Fact]
 	public void SalePacksListTheGroupsPacksAndTheSaleEndsWhenAllAreBought()
 	{
+		// The server's answer starts its sale: group 1, for 24 hours.
 		LoadSaleList();
 		SaveData.PlayerData data = SaveData.instance.data;
-		data.saleid = 0;
-		data.saleTimer = 3600f;
+		Assert.Equal(0, data.saleid);
 		data.coinNum = 0;
 		PackageWindow window = SalePacks();
 		EngineHost.RunFrames(2);
@@ -192,16 +192,20 @@ public class SaleTests : TestHost
 		Assert.Equal(new[] { Cross.Android.BillingProductId.package1, Cross.Android.BillingProductId.package2 },
 			packs.Select(p => p.billingControllerCustom.BillingProductId));
 		Assert.True(window.packageButton.activeSelf);
-		Assert.Equal("00:59:59", packs[0].packageTimeLabel.text);
-		Assert.Equal("00:59:59", window.packageTimerLabelList[0].text);
+		Assert.Equal("23:59:59", packs[0].packageTimeLabel.text);
+		Assert.Equal("23:59:59", window.packageTimerLabelList[0].text);
 
 		// The window opens (its button names OpenAction): the view is logged.
 		window.packageWindow.Open();
 		window.gameObject.SendMessage("OpenAction");
 		Assert.Equal("800", Sent("history/insertUserAction")["action_category"]);
 
-		// Pack 1 bought in the store: it shows sold out, its timer stops, the sale goes on.
+		// Pack 1 goes to the store, which by itself leaves it unpaid.
 		packs[0].gameObject.SendMessage("OnClick");
+		EngineHost.RunFrames(10);
+		Assert.Equal("package1", Assert.Single(Cross.Android.Store.Pending).productId);
+		Assert.Equal(0, data.coinNum);
+		// Bought: it shows sold out, its timer stops, the sale goes on.
 		Cross.Android.Store.CompleteNextPurchase("package1", "¥480");
 		Assert.True(EngineHost.RunUntil(() => !packs[0].packageButtoncollider.enabled, 600));
 		Assert.Equal(3000, data.coinNum);
@@ -209,7 +213,7 @@ public class SaleTests : TestHost
 		Assert.Equal(Color.gray, packs[0].packageButtonSprite.color);
 		EngineHost.RunFrames(1);
 		Assert.Equal("00:00:00", packs[0].packageTimeLabel.text);
-		Assert.True(data.saleTimer > 3000f);
+		Assert.True(data.saleTimer > 86000f);
 
 		// Pack 2 too: all are bought, so the sale ends and its window and button go.
 		packs[1].gameObject.SendMessage("OnClick");
@@ -228,7 +232,6 @@ public class SaleTests : TestHost
 		LoadSaleList();
 		DiamondShop.saleList[1].groupId = 2;
 		PlayerPrefs.SetInt(PackageWindow.PackageBuyKey + 1, 1);
-		SaveData.instance.data.saleTimer = 600f;
 		PackageWindow window = SalePacks();
 		EngineHost.RunFrames(2);
 
@@ -238,9 +241,11 @@ public class SaleTests : TestHost
 		Assert.False(pack.packageButtoncollider.enabled);
 		Assert.Equal("00:00:00", pack.packageTimeLabel.text);
 
-		// No sale running: no button.
-		SaveData.instance.data.saleTimer = 0f;
-		EngineHost.RunFrames(1);
+		// The sale's 24 hours run out (an hour a frame): no button.
+		Time.timeScale = 3600f / EngineHost.FrameTime;
+		EngineHost.RunFrames(25);
+		Time.timeScale = 1f;
+		Assert.Equal(0f, SaveData.instance.data.saleTimer);
 		Assert.False(window.packageButton.activeSelf);
 		NoExceptions();
 	}
