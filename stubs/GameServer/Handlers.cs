@@ -51,16 +51,9 @@ namespace GameServer
 			this.store = store;
 			this.data = data;
 
-			// user status, load, the other status uploads
+			// user status, load
 			routes["user/updateUserStatus"] = UpdateUserStatus;
 			routes["user/loadUserStatusJoin"] = r => UserJson(User(r));
-			foreach(string route in new[] { "user/updateJoinStatus", "user/updateFurnitureStatus", "user/updateUserDecoration",
-				"user/updateeffectstatus", "user/updateDressStatus", "user/updateUserCollection", "user/updateDeviceTokenStatus",
-				"facebook/insertFacebook", "facebook/updateFacebookUser" }) {
-				routes[route] = SaveFields;
-			}
-			routes["user/getAdId"] = r => Obj("user_id", User(r).UserId, "ad_id", User(r).Get("ad_id") ?? string.Empty);
-			routes["user/check_ng"] = r => Obj("ng_flag", data["ngDeviceIds"].AsArray().Any(n => (string)n == r["device_id"]) ? 1 : 0);
 
 			// device transfer
 			routes["device/loadChangeCode"] = LoadChangeCode;
@@ -74,7 +67,6 @@ namespace GameServer
 			routes["user/requestPresentList"] = r => PresentList(r, false);
 			routes["user/requestPresentHistory"] = r => PresentList(r, true);
 			routes["user/requestPresentItem"] = RequestPresentItem;
-			routes["user/presentItem"] = PresentItem;
 
 			// login bonus, notice, settings the client only reads
 			routes["user/checkUtil"] = CheckUtil;
@@ -85,27 +77,14 @@ namespace GameServer
 			routes["user/loadGaccaList"] = r => Obj("gacca_list", data["gaccaList"]);
 			routes["user/loadWheelGameList"] = r => Obj("game_information_list", data["wheelGameList"]);
 			routes["user/loadAdStatus"] = r => Obj("ad_list", data["adStatus"]);
-			routes["user/loadAdStatusById"] = LoadAdStatusById;
-			routes["user/loadIncentiveFlgResource"] = r => Obj("incentive_flg", data["incentiveFlg"]);
-			routes["referrer/loadAdReferrerType"] = r => Obj("referrer_type", data["referrerType"]);
-			routes["billing/GetMstProduct"] = r => Obj("product_list", data["mstProduct"]);
 
 			// logs
-			foreach(string route in new[] { "history/insertUserLogin", "history/insertUserAction", "history/insertUserAction2",
-				"history/insertUserAction2_2", "history/insertUserAction_2", "history/insertUserPurchase", "history/insertUserItems" }) {
+			foreach(string route in new[] { "history/insertUserAction", "history/insertUserAction2", "history/insertUserAction_2",
+				"history/insertUserItems" }) {
 				routes[route] = Log;
 			}
 			routes["billing/reflectPurchase"] = ReflectPurchase;
 			routes["twitter/tweet"] = Tweet;
-
-			// facebook invitations
-			routes["user/getFBInvitedFriendIdList"] = r => Obj("friend_id_list", User(r).FacebookInvitedIds);
-			routes["user/insertUserFBInvitation"] = InsertFacebookInvitation;
-
-			// posted stages
-			routes["user/losdPostingStageList"] = PostingStageList;
-			routes["user/insertPostingStage"] = r => Obj("result", 1, "stage_id", store.AddPostingStage(User(r), r.Posted()).Id);
-			routes["user/updatePostingStage"] = UpdatePostingStage;
 
 			// friends' cages
 			routes["friend/updateUserOuchiInfo"] = UpdateOuchi;
@@ -118,38 +97,18 @@ namespace GameServer
 			routes["battle/LoadEventUserRank"] = r => EventRanking("normal", r);
 			routes["battle/insertEventUserScore"] = r => InsertEventScore("normal", r);
 			AddEventRoutes("battle_w", "weekly");
+			routes["battle_w/loadEventUserRank"] = r => EventRanking("weekly", r);
+			routes["battle_w/insertUserScore"] = r => InsertEventScore("weekly", r);
 			AddEventRoutes("battle_r", "race");
 			AddEventRoutes("battle_3", "battle");
 			routes["guild_2/evInfo"] = r => EventInfo("guild", r);
 			routes["guild_2/loadEventRewards"] = r => EventRewards("guild", r);
-			routes["guild_2/loadEventUserRank"] = r => EventRanking("guild", r);
-			routes["guild_2/sendScore"] = r => InsertEventScore("guild", r);
-			routes["battle/loadDateTime"] = LoadDateTime;
-			routes["battle_w/loadDateTime"] = LoadDateTime;
 
 			// other rankings
 			routes["battle/insertUserScore"] = r => InsertScore("battle", 0, r);
-			routes["battle/loadRankingList"] = r => RankList(store.Ranking("battle", 0), User(r));
-			routes["battle/updateUserScore2"] = r => InsertScore("badge", 0, r);
-			routes["battle/loadBadgeRankingList"] = r => RankList(store.Ranking("badge", 0), User(r));
-			routes["battle/loadUserRank2"] = LoadUserRank2;
-			routes["battle/loadStarRankingList"] = r => RankList(UserRanking(u => u.GetInt("user_state04")), User(r));
-			routes["battle/loadNadeEsaRank"] = r => RankList(UserRanking(u => u.GetInt("user_state13") + u.GetInt("user_state14")), User(r));
 
 			// guilds
 			routes["guild_2/gen"] = GuildGen;
-			routes["guild_2/my"] = r => Obj("guild", GuildJson(MyGuild(r)), "member_list", MemberList(MyGuild(r)));
-			routes["guild_2/guild"] = r => Obj("guild", GuildJson(FindGuild(r.Int("guild_id"))));
-			routes["guild_2/list"] = r => Obj("guild_list", store.Guilds.Values.Select(GuildJson).ToList());
-			routes["guild_2/mlist"] = r => Obj("member_list", MemberList(r["guild_id"] != null ? FindGuild(r.Int("guild_id")) : MyGuild(r)));
-			routes["guild_2/pic"] = GuildPic;
-			routes["guild_2/inj"] = GuildJoin;
-			routes["guild_2/wtd"] = GuildWithdraw;
-			routes["guild_2/del"] = GuildDelete;
-			routes["guild_2/ing"] = r => Obj("in_guild", User(r).GuildId != 0 ? 1 : 0, "guild_id", User(r).GuildId);
-			routes["guild_2/rank"] = r => GuildRanking(r, int.MaxValue);
-			routes["guild_2/league"] = r => GuildRanking(r, int.MaxValue);
-			routes["guild_2/top"] = r => GuildRanking(r, 10);
 		}
 
 		/// <summary>The answer for a route: an object to write as JSON, a Refused, or null for an unknown route.</summary>
@@ -221,25 +180,6 @@ namespace GameServer
 			User user = User(r);
 			foreach(var pair in r.Posted()) { user.Fields[pair.Key] = pair.Value; }
 			return UserJson(user);
-		}
-
-		object SaveFields(Req r) {
-			User user = User(r);
-			foreach(var pair in r.Posted()) { user.Fields[pair.Key] = pair.Value; }
-			return Ok();
-		}
-
-		object LoadAdStatusById(Req r) {
-			JsonNode ad = data["adStatus"].AsArray().FirstOrDefault(a => GetInt(a, "id") == r.Int("ad_id"));
-			return ad ?? (object)Obj("id", r.Int("ad_id"), "flag", 0, "percentage", 0);
-		}
-
-		object InsertFacebookInvitation(Req r) {
-			User user = User(r);
-			foreach(string id in (r["friend_id"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries)) {
-				if(!user.FacebookInvitedIds.Contains(id)) { user.FacebookInvitedIds.Add(id); }
-			}
-			return Ok();
 		}
 
 		object Log(Req r) {
@@ -330,15 +270,6 @@ namespace GameServer
 			return Obj("result", 1, "present", PresentJson(present));
 		}
 
-		/// <summary>Sends a present to another user (to_user_id) from the sender.</summary>
-		object PresentItem(Req r) {
-			User sender = User(r);
-			User target = store.FindUser(r.Int("to_user_id"));
-			if(target == null) { return new Refused("no such user"); }
-			Present present = store.AddPresent(target.UserId, r.Int("present_type"), r.Int("element_id", -1), r.Int("element_volume", 1), r["message"], sender.UserId);
-			return Obj("result", 1, "present_id", present.Id);
-		}
-
 		#endregion
 
 		#region login bonus, notice, sales
@@ -400,31 +331,9 @@ namespace GameServer
 			return Obj("mstSaleList", sales, "insertTime", Format(user.InsertDatetime), "nowTime", Format(DateTime.Now));
 		}
 
-		object LoadDateTime(Req r) {
-			return Obj("now", Format(DateTime.Now), "dayOfWeek", (int)DateTime.Now.DayOfWeek);
-		}
-
 		#endregion
 
-		#region posted stages, friends' cages
-
-		object PostingStageList(Req r) {
-			var stages = store.PostingStages.OrderByDescending(s => s.Id).Take(RankMax).Select(s => {
-				User owner = store.FindUser(s.UserId);
-				Dictionary<string, object> json = Obj("stage_id", s.Id, "user_id", s.UserId,
-					"user_name", owner != null ? owner.Get("user_name") ?? string.Empty : string.Empty, "insert_datetime", Format(s.InsertDatetime));
-				foreach(var pair in s.Fields) { json[pair.Key] = pair.Value; }
-				return json;
-			});
-			return Obj("stage_list", stages.ToList());
-		}
-
-		object UpdatePostingStage(Req r) {
-			PostingStage stage = store.PostingStages.FirstOrDefault(s => s.Id == r.Int("stage_id"));
-			if(stage == null) { return new Refused("no such stage"); }
-			foreach(var pair in r.Posted()) { stage.Fields[pair.Key] = pair.Value; }
-			return Ok();
-		}
+		#region friends' cages
 
 		object UpdateOuchi(Req r) {
 			User user = User(r);
@@ -461,8 +370,6 @@ namespace GameServer
 		void AddEventRoutes(string prefix, string key) {
 			routes[prefix + "/loadEventInfo"] = r => EventInfo(key, r);
 			routes[prefix + "/loadEventRewards"] = r => EventRewards(key, r);
-			routes[prefix + "/loadEventUserRank"] = r => EventRanking(key, r);
-			routes[prefix + "/insertUserScore"] = r => InsertEventScore(key, r);
 		}
 
 		int CurrentEventId(string key) {
@@ -532,12 +439,6 @@ namespace GameServer
 			return Obj("result", 1, "userValue", score.Value, "userRank", rank);
 		}
 
-		/// <summary>The users ranked by a value of their status.</summary>
-		List<Score> UserRanking(Func<User, int> value) {
-			return store.Users.Values.Select(u => new Score { UserId = u.UserId, Value = value(u), UpdateDatetime = u.InsertDatetime })
-				.OrderByDescending(s => s.Value).ThenBy(s => s.UserId).ToList();
-		}
-
 		Dictionary<string, object> RankRow(Score score, int rank) {
 			User user = store.FindUser(score.UserId);
 			return Obj("deviceId", user.DeviceId, "userRank", rank, "userName", user.Get("user_name") ?? string.Empty,
@@ -557,24 +458,9 @@ namespace GameServer
 			return Obj("selfRankDto", selfRow, "eventRankList", ranking.Take(RankMax).Select((s, i) => RankRow(s, i + 1)).ToList());
 		}
 
-		/// <summary>The first of the badge board with that user's status.</summary>
-		object LoadUserRank2(Req r) {
-			Score top = store.Ranking("badge", 0).FirstOrDefault(s => store.FindUser(s.UserId) != null);
-			return Obj("user", top != null ? UserJson(store.FindUser(top.UserId)) : null, "userValue", top != null ? top.Value : 0);
-		}
-
 		#endregion
 
 		#region guilds
-
-		Guild FindGuild(int id) {
-			Guild guild;
-			return store.Guilds.TryGetValue(id, out guild) ? guild : null;
-		}
-
-		Guild MyGuild(Req r) {
-			return FindGuild(User(r).GuildId);
-		}
 
 		/// <summary>A guild's score is the sum of its members' entries on the current guild event board.</summary>
 		int GuildScore(Guild guild) {
@@ -588,77 +474,12 @@ namespace GameServer
 				"member_num", guild.Members.Count, "score", GuildScore(guild));
 		}
 
-		List<Dictionary<string, object>> MemberList(Guild guild) {
-			if(guild == null) { return new List<Dictionary<string, object>>(); }
-			var board = store.Board("guild", CurrentEventId("guild"));
-			return guild.Members.Select(id => store.FindUser(id)).Where(u => u != null).Select(u => Obj("user_id", u.UserId,
-				"user_name", u.Get("user_name") ?? string.Empty, "country_code", u.Get("country_code") ?? string.Empty,
-				"icon_id", u.GetInt("icon_id"), "score", board.ContainsKey(u.UserId) ? board[u.UserId].Value : 0,
-				"is_leader", u.UserId == guild.LeaderId ? 1 : 0)).ToList();
-		}
-
 		/// <summary>error_code 1: already in a guild.</summary>
 		object GuildGen(Req r) {
 			User user = User(r);
 			if(user.GuildId != 0) { return Obj("error_code", 1); }
 			Guild guild = store.AddGuild(r["guild_name"] ?? string.Empty, user);
 			return Obj("error_code", 0, "guild", GuildJson(guild));
-		}
-
-		/// <summary>error_code 1: not the leader, 2: not in a guild.</summary>
-		object GuildPic(Req r) {
-			User user = User(r);
-			Guild guild = FindGuild(user.GuildId);
-			if(guild == null) { return Obj("error_code", 2); }
-			if(guild.LeaderId != user.UserId) { return Obj("error_code", 1); }
-			guild.Pic = r.Int("pic_id");
-			return Obj("error_code", 0);
-		}
-
-		/// <summary>error_code 1: already in a guild, 2: no such guild.</summary>
-		object GuildJoin(Req r) {
-			User user = User(r);
-			if(user.GuildId != 0) { return Obj("error_code", 1); }
-			Guild guild = FindGuild(r.Int("guild_id"));
-			if(guild == null) { return Obj("error_code", 2); }
-			guild.Members.Add(user.UserId);
-			user.GuildId = guild.Id;
-			return Obj("error_code", 0, "guild", GuildJson(guild));
-		}
-
-		/// <summary>The leader's role passes to the next member; the last member leaving removes the guild. error_code 2: not in a guild.</summary>
-		object GuildWithdraw(Req r) {
-			User user = User(r);
-			Guild guild = FindGuild(user.GuildId);
-			if(guild == null) { return Obj("error_code", 2); }
-			guild.Members.Remove(user.UserId);
-			user.GuildId = 0;
-			if(guild.Members.Count == 0) { store.Guilds.Remove(guild.Id); }
-			else if(guild.LeaderId == user.UserId) { guild.LeaderId = guild.Members[0]; }
-			return Obj("error_code", 0);
-		}
-
-		/// <summary>error_code 1: not the leader, 2: not in a guild.</summary>
-		object GuildDelete(Req r) {
-			User user = User(r);
-			Guild guild = FindGuild(user.GuildId);
-			if(guild == null) { return Obj("error_code", 2); }
-			if(guild.LeaderId != user.UserId) { return Obj("error_code", 1); }
-			foreach(int id in guild.Members) {
-				User member = store.FindUser(id);
-				if(member != null) { member.GuildId = 0; }
-			}
-			store.Guilds.Remove(guild.Id);
-			return Obj("error_code", 0);
-		}
-
-		/// <summary>Guilds by score, highest first, with the sender's guild rank (0 without a guild).</summary>
-		object GuildRanking(Req r, int count) {
-			User user = User(r);
-			List<Guild> guilds = store.Guilds.Values.OrderByDescending(GuildScore).ThenBy(g => g.Id).ToList();
-			var rows = guilds.Take(count).Select((g, i) => Obj("rank", i + 1, "guild_id", g.Id, "guild_name", g.Name, "pic", g.Pic,
-				"member_num", g.Members.Count, "score", GuildScore(g))).ToList();
-			return Obj("my_guild_rank", guilds.FindIndex(g => g.Id == user.GuildId) + 1, "guild_rank_list", rows);
 		}
 
 		#endregion

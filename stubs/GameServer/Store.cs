@@ -12,7 +12,7 @@ namespace GameServer
 		/// <summary>9 digits; the client shows it as the invitation code (DeviceChangeCode, InviteManager).</summary>
 		public string RegisteredId;
 		public DateTime InsertDatetime;
-		/// <summary>The fields posted by user/updateUserStatus (and the other update endpoints), by form key.</summary>
+		/// <summary>The fields posted by user/updateUserStatus, by form key.</summary>
 		public Dictionary<string, string> Fields = new Dictionary<string, string>();
 		/// <summary>The fields posted by friend/updateUserOuchiInfo.</summary>
 		public Dictionary<string, string> Ouchi = new Dictionary<string, string>();
@@ -23,7 +23,6 @@ namespace GameServer
 		/// <summary>is_renzoku of the last bonus day: 1 when it followed the day before.</summary>
 		public int ContinueFlag;
 		public int GuildId;
-		public List<string> FacebookInvitedIds = new List<string>();
 
 		public string Get(string key) {
 			string value;
@@ -82,14 +81,6 @@ namespace GameServer
 		public List<int> Members = new List<int>();
 	}
 
-	public class PostingStage
-	{
-		public int Id;
-		public int UserId;
-		public Dictionary<string, string> Fields = new Dictionary<string, string>();
-		public DateTime InsertDatetime;
-	}
-
 	/// <summary>
 	/// In-memory state of the server. Handlers run one request at a time while holding a lock on
 	/// the store, so a test that reads it between requests sees a settled state.
@@ -107,13 +98,11 @@ namespace GameServer
 		/// <summary>billing/reflectPurchase forms.</summary>
 		public readonly List<Dictionary<string, string>> Purchases = new List<Dictionary<string, string>>();
 		public readonly Dictionary<int, Guild> Guilds = new Dictionary<int, Guild>();
-		public readonly List<PostingStage> PostingStages = new List<PostingStage>();
 		public readonly Random Random = new Random();
 
 		int nextUserId = 1;
 		int nextPresentId = 1;
 		int nextGuildId = 1;
-		int nextStageId = 1;
 
 		public User FindUser(string deviceId) {
 			int id;
@@ -242,13 +231,6 @@ namespace GameServer
 			Guilds[guild.Id] = guild;
 			leader.GuildId = guild.Id;
 			return guild;
-		}
-
-		public PostingStage AddPostingStage(User user, Dictionary<string, string> fields) {
-			PostingStage stage = new PostingStage { Id = nextStageId++, UserId = user.UserId, InsertDatetime = DateTime.Now };
-			foreach(var pair in fields) { stage.Fields[pair.Key] = pair.Value; }
-			PostingStages.Add(stage);
-			return stage;
 		}
 	}
 }
