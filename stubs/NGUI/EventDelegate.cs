@@ -1,4 +1,4 @@
-// Stand-in for NGUI's EventDelegate (UI kit): a callback set in the inspector as a target and a method name, or given as a delegate.
+// Stand-in for NGUI's EventDelegate (UI kit): a callback set in the inspector as a target and a method name.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -10,17 +10,6 @@ public class EventDelegate
 	public MonoBehaviour target;
 	public string methodName;
 	Callback mCallback;
-
-	public EventDelegate(Callback call)
-	{
-		mCallback = call;
-	}
-
-	public EventDelegate(MonoBehaviour target, string methodName)
-	{
-		this.target = target;
-		this.methodName = methodName;
-	}
 
 	/// <summary>Calls the delegate, or the target's method of that name with no arguments, whatever its access.</summary>
 	public bool Execute()

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UITweener, TweenAlpha, TweenPosition and TweenScale (UI kit): components that move a value from `from` to `to` over frames.
+// Stand-in for NGUI's UITweener, TweenPosition and TweenScale (UI kit): components that move a value from `from` to `to` over frames.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -160,19 +160,6 @@ public abstract class UITweener : MonoBehaviour
 		mFactor = 1f;
 		Sample(1f, true);
 		enabled = false;
-	}
-}
-
-/// <summary>Fades the alpha of the widget or panel on its object.</summary>
-public class TweenAlpha : UITweener
-{
-	public float from = 1f;
-	public float to = 1f;
-
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		UIRect rect = GetComponent<UIRect>();
-		if (rect != null) rect.alpha = Mathf.Lerp(from, to, factor);
 	}
 }
 

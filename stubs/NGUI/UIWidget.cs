@@ -1,7 +1,7 @@
 // Stand-in for NGUI's UIRect and UIWidget (UI kit): the base of every drawn widget, holding its colour, alpha, depth and size.
 using UnityEngine;
 
-/// <summary>Anything with an alpha that a TweenAlpha can fade: a widget or a panel.</summary>
+/// <summary>Anything with an alpha: a widget or a panel.</summary>
 public abstract class UIRect : MonoBehaviour
 {
 	public abstract float alpha { get; set; }
