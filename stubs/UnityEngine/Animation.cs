@@ -70,16 +70,12 @@ namespace UnityEngine
 		}
 
 		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
 
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			m_Names[StringToHash(stateName)] = stateName;
 			Play(StringToHash(stateName), layer, normalizedTime);
 		}
-
-		public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
-		public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
 
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
@@ -91,8 +87,6 @@ namespace UnityEngine
 			else if (!same) m_StateTime = 0;
 		}
 
-		public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1, 0f); }
-
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			Advance();
@@ -103,9 +97,6 @@ namespace UnityEngine
 			};
 		}
 
-		public void SetTrigger(string name) { m_Parameters[name] = true; }
-		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
-		public bool GetBool(string name) { return m_Parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		public void SetFloat(string name, float value) { m_Parameters[name] = value; }
 		public float GetFloat(string name) { return m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 	}
@@ -115,7 +106,6 @@ namespace UnityEngine
 	{
 		string m_Playing;
 
-		public bool isPlaying { get { return m_Playing != null; } }
 		public bool IsPlaying(string name) { return m_Playing == name; }
 
 		public bool Play(string animation)
@@ -123,7 +113,5 @@ namespace UnityEngine
 			m_Playing = animation;
 			return true;
 		}
-
-		public void Stop() { m_Playing = null; }
 	}
 }

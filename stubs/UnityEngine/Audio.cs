@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine audio (engine): AudioSource/AudioClip/AudioListener hold values and record what played (EngineHost.PlayedSounds).
+// Stand-in for UnityEngine audio (engine): AudioSource/AudioClip hold values and record what played (EngineHost.PlayedSounds).
 using System;
 
 namespace UnityEngine
@@ -26,10 +26,7 @@ namespace UnityEngine
 		float m_StartTime;
 
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 
 		// Playing until Stop, or (when not looping) until the clip's length has passed.
@@ -58,18 +55,5 @@ namespace UnityEngine
 		}
 
 		public void Stop() { m_Playing = false; }
-
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			if (clip != null) EngineHost.PlayedSounds.Add(clip.name);
-		}
-	}
-
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

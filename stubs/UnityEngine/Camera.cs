@@ -10,9 +10,6 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
 
 		// Viewport rect (0..1 of the screen).
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);

@@ -131,12 +131,9 @@ namespace UnityEngine
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float m_Seconds;
-		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -146,45 +143,12 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		double m_Until = -1;
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (m_Until < 0) m_Until = Time.realtimeSinceStartupAsDouble + waitTime;
-				if (Time.realtimeSinceStartupAsDouble < m_Until - 1e-6) return true;
-				m_Until = -1;
-				return false;
-			}
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return !m_Predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return m_Predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
 		internal float m_Progress;
 
 		public bool isDone { get { return m_IsDone; } }
-		public float progress { get { return m_Progress; } }
 		public bool allowSceneActivation { get; set; } = true;
 
 		internal void Complete()

@@ -8,7 +8,6 @@ namespace UnityEngine
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
 		public static void Log(object message) { EngineHost.WriteLog(Text(message)); }
-		public static void LogWarning(object message) { EngineHost.WriteLog("Warning: " + Text(message)); }
 		public static void LogError(object message) { EngineHost.WriteLog("Error: " + Text(message)); }
 
 		public static void LogException(Exception exception)

@@ -1,28 +1,27 @@
 // Stand-in for the Unity player loop (engine, host side): the frame loop, scenes, prefabs, log, input injection.
 //
 // EngineHost is what a host (example/, a test) drives in place of the Unity player:
-//   Reset(clearRegistrations = false)  destroy every object, clear starts/coroutines/invokes/destroys/loads,
+//   Reset(clearRegistrations)          destroy every object, clear starts/coroutines/invokes/destroys/loads,
 //                                      time, input, Log, Exceptions, LoadedScenes, OpenedUrls; re-read PlayerPrefs
 //                                      from its file on next use. Scene builders and prefabs stay unless true.
 //   RegisterScene(name, build)         the builder that creates a scene's objects when the scene loads.
 //   RegisterPrefab(path, gameObject)   what Resources.Load(path) answers for a GameObject; the object leaves the
 //                                      scene (no messages, not found) and serves only as an original to clone.
-//   LoadScene(name)                    load a scene at once (Application.LoadLevel waits for the end of a frame).
+//   LoadScene(name)                    load a scene at once (Application.LoadLevelAdditive/LoadLevelAsync wait for
+//                                      the end of a frame).
 //   Step()                             one frame: time += FrameTime * Time.timeScale (while WWW requests are in
 //                                      flight a frame waits up to FrameTime in real time); Start for new components;
 //                                      FixedUpdate; trigger contacts (OnTriggerEnter/Stay/Exit); Update; Invoke;
 //                                      coroutines; LateUpdate; end-of-frame coroutines; deferred Destroy; pending
-//                                      scene loads (LoadLevel, LoadLevelAsync once allowSceneActivation).
+//                                      scene loads (LoadLevelAdditive, LoadLevelAsync once allowSceneActivation).
 //   RunFrames(n), RunUntil(cond, maxFrames)
 //   SetTouches(params Touch[])         touches seen at once and until the end of the next frame.
 //   SetMouse(position, held)           mouse state from now on (GetMouseButtonDown/Up until the end of the next frame).
-//   SetKey(key, held), PressKey(key)   key state (GetKeyDown/Up likewise); PressKey releases after the next frame.
-//   SendApplicationPause(bool), SendApplicationQuit()   OnApplicationPause/OnApplicationQuit to every behaviour.
+//   PressKey(key)                      key state (GetKeyDown likewise); released after the next frame.
 //   Settings: FrameTime, ResourcesPath, PersistentDataPath, GameServer (env GAME_SERVER), ScreenWidth/Height,
-//   SystemLanguage, InternetReachability, EchoLog. Records: Log (Debug lines; warnings and errors prefixed
-//   "Warning: "/"Error: "), Exceptions (thrown by messages/coroutines, also logged), LoadedScenes, ActiveScene,
-//   OpenedUrls (Application.OpenURL), QuitRequested (Application.Quit), Screenshots (Application.CaptureScreenshot),
-//   PlayedSounds (clip names AudioSource played).
+//   SystemLanguage, EchoLog. Records: Log (Debug lines; errors prefixed "Error: "), Exceptions (thrown by
+//   messages/coroutines, also logged), LoadedScenes, ActiveScene, OpenedUrls (Application.OpenURL), QuitRequested
+//   (Application.Quit), Screenshots (Application.CaptureScreenshot), PlayedSounds (clip names AudioSource played).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +43,6 @@ namespace UnityEngine
 		public static string ActiveScene = "";
 		public static string GameServer = Environment.GetEnvironmentVariable("GAME_SERVER");
 		public static SystemLanguage SystemLanguage = SystemLanguage.Japanese;
-		public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int ScreenWidth = 640;
 		public static int ScreenHeight = 1136;
 
@@ -237,19 +235,9 @@ namespace UnityEngine
 
 		// ---- invoke ----
 
-		internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat)
-		{
-			s_Invokes.Add(new Invocation { target = mb, method = method, time = Time.timeAsDouble + delay, repeat = repeat });
-		}
-
 		internal static void CancelInvoke(MonoBehaviour mb, string method)
 		{
 			s_Invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return s_Invokes.Exists(i => i.target == (object)mb && (method == null || i.method == method));
 		}
 
 		// ---- scenes ----
@@ -380,34 +368,13 @@ namespace UnityEngine
 			foreach (Object o in due) DestroyNow(o);
 		}
 
-		// ---- application messages ----
-
-		public static void SendApplicationPause(bool paused)
-		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (mb.m_Destroyed || !mb.m_GameObject.activeInHierarchy) continue;
-				foreach (MethodInfo m in Messages.Find(mb.GetType(), "OnApplicationPause"))
-					Messages.Invoke(m, mb, m.GetParameters().Length == 1 ? new object[] { paused } : Array.Empty<object>());
-			}
-		}
-
-		public static void SendApplicationQuit()
-		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) mb.CallMessage("OnApplicationQuit");
-		}
-
 		// ---- input ----
 
 		public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
 		public static void SetMouse(Vector3 position, bool held) { Input.SetMouse(position, held); }
-		public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 
 		// ---- reset ----
-
-		public static void Reset() { Reset(false); }
 
 		public static void Reset(bool clearRegistrations)
 		{

@@ -15,14 +15,7 @@ namespace UnityEngine
 		internal bool m_IsAsset;
 		Transform m_Transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true) { }
-
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		// register: false while Instantiate builds a clone (it registers the whole tree at once).
 		internal GameObject(string name, bool register)
@@ -50,7 +43,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
 		public int layer { get { return m_Layer; } set { m_Layer = value; } }
 
 		public bool CompareTag(string tag) { return m_Tag == tag; }
@@ -116,20 +108,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			var list = new List<Component>();
-			foreach (Component c in m_Components) if (Matches(c, type)) list.Add(c);
-			return list.ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			var list = new List<T>();
@@ -151,8 +129,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			var list = new List<Component>();
@@ -167,15 +143,6 @@ namespace UnityEngine
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		}
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			var list = new List<Component>();
-			CollectInChildren(type, includeInactive, list, false);
-			return list.ToArray();
-		}
-
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -186,8 +153,6 @@ namespace UnityEngine
 			for (int i = 0; i < arr.Length; i++) arr[i] = (T)(object)list[i];
 			return arr;
 		}
-
-		public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
 
 		public Component GetComponentInParent(Type type, bool includeInactive)
 		{
@@ -217,40 +182,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (t.m_GameObject.activeInHierarchy)
-					received |= Messages.SendToObject(t.m_GameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = Broadcast(this, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		static bool Broadcast(GameObject go, string methodName, object parameter)
-		{
-			if (!go.activeInHierarchy) return false;
-			bool received = Messages.SendToObject(go, methodName, parameter);
-			foreach (Transform child in go.m_Transform.m_Children.ToArray())
-				received |= Broadcast(child.m_GameObject, methodName, parameter);
-			return received;
-		}
-
 		// ---- find ----
 
 		public static GameObject Find(string name)
@@ -272,23 +203,6 @@ namespace UnityEngine
 			foreach (GameObject go in EngineHost.AllGameObjects())
 				if (go.m_Name == name && go.activeInHierarchy) return go;
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in EngineHost.AllGameObjects())
-				if (go.m_Tag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var list = new List<GameObject>();
-			foreach (GameObject go in EngineHost.AllGameObjects())
-				if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
-			return list.ToArray();
 		}
 	}
 

@@ -7,9 +7,7 @@ namespace UnityEngine
 {
 	public class UnityException : Exception
 	{
-		public UnityException() { }
 		public UnityException(string message) : base(message) { }
-		public UnityException(string message, Exception inner) : base(message, inner) { }
 	}
 
 	// What Unity's serializer does for a new component: every null serialized field of a serializable type gets an empty value.
@@ -55,7 +53,7 @@ namespace UnityEngine.EventSystems
 	internal static class NamespacePlaceholder { }
 }
 
-namespace UnityEngine.Purchasing
+namespace UnityEngine.SceneManagement
 {
 	internal static class NamespacePlaceholder { }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public float startLifetime { get; set; } = 5f;
 
 		public bool isPlaying { get { return m_Playing && (loop || Time.timeAsDouble < m_Start + duration + startLifetime); } }
-		public bool isStopped { get { return !isPlaying; } }
 
 		// Playback position in seconds (wrapping at duration when looping).
 		public float time

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine physics (engine): colliders as world-aligned boxes/spheres, Physics.Raycast and trigger contacts, Rigidbody holding values.
+// Stand-in for UnityEngine physics (engine): colliders as world-aligned boxes/spheres, Physics.Raycast and trigger contacts, Rigidbody.
 using System;
 using System.Collections.Generic;
 
@@ -75,20 +75,14 @@ namespace UnityEngine
 		}
 	}
 
-	// Holds values only: nothing simulates. Trigger contacts need one on either collider, as in Unity.
-	public class Rigidbody : Component
-	{
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-	}
+	// Nothing simulates. Trigger contacts need one on either collider, as in Unity.
+	public class Rigidbody : Component { }
 
 	public struct RaycastHit
 	{
 		internal Collider m_Collider;
 
 		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
@@ -96,11 +90,9 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
@@ -108,8 +100,6 @@ namespace UnityEngine
 			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
 			return hits.Length > 0;
 		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray, maxDistance, DefaultRaycastLayers); }
 
 		// Every enabled collider on an active object in layerMask that the ray enters within maxDistance, nearest first.
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)

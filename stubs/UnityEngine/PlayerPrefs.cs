@@ -67,8 +67,6 @@ namespace UnityEngine
 			return v == null ? defaultValue : int.Parse(v, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			string v = Get(key, "f");
@@ -83,12 +81,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			if (Values.Remove(key)) Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
 		}
 
 		public static void Save()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random (engine): one System.Random underneath, seedable by InitState/seed.
+// Stand-in for UnityEngine.Random (engine): one System.Random underneath, seedable by InitState.
 namespace UnityEngine
 {
 	public static class Random
@@ -10,12 +10,6 @@ namespace UnityEngine
 		{
 			s_Seed = seed;
 			s_Random = new System.Random(seed);
-		}
-
-		public static int seed
-		{
-			get { return s_Seed; }
-			set { InitState(value); }
 		}
 
 		// max exclusive (when min < max); Unity answers min when min == max.

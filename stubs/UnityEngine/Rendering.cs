@@ -4,11 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum FilterMode { Bilinear = 1 }
 
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Texture : Object
 	{
@@ -17,7 +15,6 @@ namespace UnityEngine
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -77,8 +74,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 	}
 
@@ -110,24 +105,14 @@ namespace UnityEngine
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public Color color
-		{
-			get { return GetColor("_Color"); }
-			set { SetColor("_Color", value); }
-		}
-
 		public void SetTexture(string propertyName, Texture value) { m_Properties[propertyName] = value; }
 		public Texture GetTexture(string propertyName) { return m_Properties.TryGetValue(propertyName, out object v) ? v as Texture : null; }
-		public void SetColor(string propertyName, Color value) { m_Properties[propertyName] = value; }
-		public Color GetColor(string propertyName) { return m_Properties.TryGetValue(propertyName, out object v) ? (Color)v : Color.white; }
 	}
-
-	public sealed class Sprite : Object { }
 
 	public struct BoneWeight
 	{
-		public float weight0, weight1, weight2, weight3;
-		public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
+		public float weight0;
+		public int boneIndex0;
 	}
 
 	public sealed class Mesh : Object
@@ -160,8 +145,6 @@ namespace UnityEngine
 	{
 		Mesh m_Mesh;
 
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
-
 		// The filter's mesh (a new empty one when none is set).
 		public Mesh mesh
 		{
@@ -176,12 +159,8 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		internal bool m_RendererEnabled = true;
 		Material[] m_Materials = Array.Empty<Material>();
 		bool m_Instanced;
-
-		public bool enabled { get { return m_RendererEnabled; } set { m_RendererEnabled = value; } }
-		public int sortingOrder { get; set; }
 
 		public Material sharedMaterial
 		{
@@ -206,28 +185,12 @@ namespace UnityEngine
 			set { sharedMaterial = value; m_Instanced = true; }
 		}
 
-		public Material[] materials
-		{
-			get { MakeInstances(); return (Material[])m_Materials.Clone(); }
-			set { m_Materials = value != null ? (Material[])value.Clone() : Array.Empty<Material>(); m_Instanced = true; }
-		}
-
 		void MakeInstances()
 		{
 			if (m_Instanced) return;
 			for (int i = 0; i < m_Materials.Length; i++)
 				if (m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
 			m_Instanced = true;
-		}
-
-		public Bounds bounds
-		{
-			get
-			{
-				Mesh mesh = GetComponent<MeshFilter>()?.sharedMesh;
-				Vector3 size = mesh != null ? Vector3.Scale(mesh.bounds.size, transform.lossyScale) : Vector3.zero;
-				return new Bounds(transform.position, size);
-			}
 		}
 	}
 
@@ -237,12 +200,6 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = Array.Empty<Transform>();
-	}
-
-	public sealed class SpriteRenderer : Renderer
-	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 }

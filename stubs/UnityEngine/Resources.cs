@@ -81,21 +81,12 @@ namespace UnityEngine
 			foreach (var pair in new List<KeyValuePair<string, Object>>(s_Cache))
 				if (ReferenceEquals(pair.Value, assetToUnload)) s_Cache.Remove(pair.Key);
 		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			var op = new AsyncOperation();
-			op.Complete();
-			return op;
-		}
 	}
 
 	public class TextAsset : Object
 	{
 		readonly byte[] m_Bytes;
 
-		public TextAsset() : this(Array.Empty<byte>()) { }
-		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? "")) { }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
 		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }

@@ -11,12 +11,10 @@ namespace UnityEngine
 		public static float time { get { return (float)s_Time; } }
 		public static double timeAsDouble { get { return s_Time; } }
 		public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-		public static float realtimeSinceStartup { get { return (float)s_RealTime; } }
 		public static double realtimeSinceStartupAsDouble { get { return s_RealTime; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
 		public static float smoothDeltaTime { get { return s_DeltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get { return s_FrameCount; } }
 
 		public static float timeScale

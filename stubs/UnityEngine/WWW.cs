@@ -92,7 +92,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_Done; } }
 		public override bool keepWaiting { get { return !m_Done; } }
 		public string error { get { return m_Done ? m_Error : null; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : Array.Empty<byte>(); } }
 
 		public string text
 		{
@@ -107,7 +106,6 @@ namespace UnityEngine
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 	}
 
 	// Fields posted as application/x-www-form-urlencoded (the files add no binary data).
@@ -116,7 +114,6 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 
 		public Dictionary<string, string> headers
 		{
