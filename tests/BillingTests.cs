@@ -120,8 +120,8 @@ public class BillingTests : TestHost
 		Assert.Equal(0, (int)data.firstPlayTimer);
 		Assert.False(DiamondShop.ItemPackFlag);
 
-		// The sale pack of the current group (saleid + 1), marked bought.
-		data.saleid = 0;
+		// The sale pack of the group on sale (the server's group 1), marked bought.
+		Assert.Equal(0, data.saleid);
 		data.coinNum = 0;
 		data.colorhammerPoint = 0;
 		int continuesBefore = data.continuePoint;
@@ -157,6 +157,8 @@ public class BillingTests : TestHost
 	[Fact]
 	public void NothingIsGrantedForAProductNotOnSale()
 	{
+		// The server's sale is group 2's.
+		server.Data["productInfo"]["sale_group"] = 2;
 		var data = Boot();
 		data.diamondPoint = 10;
 
@@ -164,8 +166,7 @@ public class BillingTests : TestHost
 		Button(BillingProductId.diamond6).gameObject.SendMessage("OnClick");
 		Assert.Empty(Store.Pending);
 
-		// package1 belongs to sale group 1; the player's current group is 2: paid, nothing granted.
-		data.saleid = 1;
+		// package1 belongs to sale group 1, not the one on sale: paid, nothing granted.
 		Buy(BillingProductId.package1, "¥480");
 		Assert.Equal(10, data.diamondPoint);
 		Assert.Equal(0, PlayerPrefs.GetInt("PackageBuyKey_1", 0));
