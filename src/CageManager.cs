@@ -921,10 +921,11 @@ public partial class CageManager : MonoBehaviour
                 }
                 // Dragging is enabled only when the host's furniture sits past these x limits,
                 // that is off the base screen width.
-                if (VisitManager.userOuchiInfo.bowl != null && VisitManager.userOuchiInfo.bowl.x > 185 ||
+                if (VisitManager.userOuchiInfo != null &&
+                    (VisitManager.userOuchiInfo.bowl != null && VisitManager.userOuchiInfo.bowl.x > 185 ||
                     VisitManager.userOuchiInfo.swing != null && VisitManager.userOuchiInfo.swing.x > 110 ||
                     VisitManager.userOuchiInfo.trimmer != null && VisitManager.userOuchiInfo.trimmer.x > 110 ||
-                    VisitManager.userOuchiInfo.wheel != null && VisitManager.userOuchiInfo.wheel.x > 170)
+                    VisitManager.userOuchiInfo.wheel != null && VisitManager.userOuchiInfo.wheel.x > 170))
                 {
                     dragcollider.enabled = true;
                 }
