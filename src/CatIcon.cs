@@ -271,7 +271,7 @@ public class CatIcon : MonoBehaviour {
 
 
             // クールタイムを残り時間に書き換える
-            float coolTime = SaveData.instance.GetSkillCoolTime(item.item_id, item.state03);
+            float coolTime = item != null ? SaveData.instance.GetSkillCoolTime(item.item_id, item.state03) : 0f;
             if (coolTime > 0)
             {
                 // Seconds split into hh:mm:ss, e.g. 3725 gives 01:02:05; hours wrap at 60, so 61
