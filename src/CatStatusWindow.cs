@@ -342,9 +342,12 @@ public class CatStatusWindow : MonoBehaviour
 			}
 
 			//愛情度ゲージ
-			Single loveFillAmount = CatManager.CheckLoveFillAmount(this.catData.state01, this.catData.state02, this.catData.item_id, this.catData.state03, this.catMst.need_stroke, this.catMst.need_eat);
-			loveMaxLabel.gameObject.SetActive(loveFillAmount >= 1.0f);
-			loveBarSprite.fillAmount = loveFillAmount;
+			if (this.catMst != null)
+			{
+				Single loveFillAmount = CatManager.CheckLoveFillAmount(this.catData.state01, this.catData.state02, this.catData.item_id, this.catData.state03, this.catMst.need_stroke, this.catMst.need_eat);
+				loveMaxLabel.gameObject.SetActive(loveFillAmount >= 1.0f);
+				loveBarSprite.fillAmount = loveFillAmount;
+			}
 
 			//合成ボタン有効化
 			if (this.babyFlag || loveBarSprite.fillAmount <= 0.8f)
