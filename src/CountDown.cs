@@ -31,6 +31,8 @@ public class CountDown : MonoBehaviour
 	/// The countdown restarts from numberStart every time the object is enabled.
 	/// </summary>
 	void OnEnable(){
+		countDownFlag = true;
+		backSprite.fillAmount = 1;
 		Init ();
 	}
 
