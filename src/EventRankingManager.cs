@@ -503,6 +503,8 @@ public class EventRankingManager : MonoBehaviour
 			{
 				return;
 			}
+			this.tabMode = EventRankingManager.TabMode.Star;
+			this.hideOtherTab(this.rankTabSprite.gameObject);
 			this.InitPanel();
 			this.LoadWebDataStar();
 			return;
@@ -592,6 +594,7 @@ public class EventRankingManager : MonoBehaviour
 		EventRankingManager.eventRankList = jo.GetJson<EventRankingManager.RankListEvent>();
 		if (EventRankingManager.eventRankList == null)
 		{
+			this.LoadWebDataFailure(jo);
 			return;
 		}
 		EventRankingManager.successTime = DateTime.Now;
@@ -803,6 +806,7 @@ public class EventRankingManager : MonoBehaviour
 		EventRankingManager.eventReward = jo.GetJson<EventRankingManager.EventReward>();
 		if (EventRankingManager.eventReward == null)
 		{
+			this.LoadWebDataRewardFailure(jo);
 			return;
 		}
 		this.CreateRewardIndex(EventRankingManager.eventReward);

@@ -127,6 +127,8 @@ public class EventTests : TestHost
 		Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d$", sent.Form["login_datetime"]);
 		erm.SendMessage("SwitchTab", "Star");
 		Assert.True(EngineHost.RunUntil(() => erm.rankingWindow.openFlag, 600));
+		// The board takes the how-to's place.
+		Assert.False(erm.informationWindow.activeSelf);
 		EngineHost.RunFrames(1);
 		var ranks = Rows(erm.indexOriginal);
 		Assert.Equal(new[] { "800", "500", "200" }, ranks.Select(r => r.point.text));
