@@ -110,7 +110,7 @@ public class HelpManager : MonoBehaviour {
 		if(PaperNo <= 0) {
 			PaperNo = 1;
 		}
-		resourcesBytesLoader.Set(paperName + PaperNo);
+		resourcesBytesLoader.Set(paperName + (tutorialFlag && SaveData.instance.data.cageExtension == 0 && PaperNo == 9 ? PaperNo + 1 : PaperNo));
         SetPageIndex();
 		SetTabColor(statusIndex);
     }
