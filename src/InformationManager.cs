@@ -47,6 +47,7 @@ public class InformationManager : MonoBehaviour {
             if (openflag) {
                 PlayerPrefs.SetInt(informationKey + 65, 1);
                 window.Open();
+                openflag = false;
             }
         } else {
             // With no data or a false status, the info button hides and the PR button moves to
