@@ -246,6 +246,8 @@ public class InviteManager : MonoBehaviour
 
 		ErrorCode json = jo.GetJson<ErrorCode>();
 
+		if( json == null ) return;
+
 		if( !errorLabel ) return;
 
 		errorLabel.gameObject.SetActive( true );
@@ -355,10 +357,10 @@ public class InviteManager : MonoBehaviour
 
 		if( rewardIndexBase == null ) return;
 
+		loadRewardList.reward_list.RemoveAll( r => r == null );
+
 		for( int i = 0, imax = loadRewardList.reward_list.Count ; i < imax ; ++i )
 		{
-			// A null tier gets no row, so later rows shift up, yet its index i is still used for
-			// position, leaving a gap.
 			if( loadRewardList.reward_list[ i ] == null ) continue;
 
 			InviteRewardIndex index = Instantiate( rewardIndexBase ) as InviteRewardIndex;
