@@ -53,15 +53,19 @@ public class LevelMeter : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Animates ratio toward ratioPlus over about RatioFrame frames; crossing 1 wraps both down by
-	/// one and plays the level-up effect.
+	/// Animates ratio toward ratioPlus over about RatioFrame frames; crossing 1 wraps ratio down by
+	/// one, rebases the target on the next level and plays the level-up effect.
 	/// </summary>
 	private void Update () {
 		if (ratio != ratioPlus) {
 			ratio += ratioSpeed;
 			if (ratio >= 1f) {
 				ratio--;
-				ratioPlus--;
+				haveStarPlus -= needStar;
+				if(SaveData.instance.currentLevel != null && SaveData.instance.nextLevel != null) {
+					needStar = SaveData.instance.nextLevel.star - SaveData.instance.currentLevel.star;
+				}
+				ratioPlus = needStar > 0 ? (float)haveStarPlus / (float)needStar : ratioPlus - 1f;
 				levelNumLabel.text = SaveData.instance.data.level.ToString();
 				heartParticle.gameObject.SetActive(true);
 				heartParticle.Play();
