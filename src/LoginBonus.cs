@@ -588,7 +588,8 @@ public class LoginBonus : MonoBehaviour
             {
                 tmpBonus.check.gameObject.SetActive(true);
                 tmpBonus.icon.gameObject.SetActive(false);
-                tmpBonus.itemNumFrame.gameObject.SetActive(false);
+                if(tmpBonus.itemNumFrame != null)
+                    tmpBonus.itemNumFrame.gameObject.SetActive(false);
                 tmpBonus.pointOn();
                 
                 if(tmpBonus.itemNumFrame != null)
