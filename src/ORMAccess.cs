@@ -207,8 +207,8 @@ public class ORMAccess : MonoBehaviour
             return new Tbl_Data_Int();
         }
 
-        // Reads Tbl_Data, not Tbl_Data_Int like the list overload and the writers.
-        string queryCommand = " SELECT * FROM Tbl_Data Where ID = ?";
+        // Reads Tbl_Data_Int, like the list overload and the writers.
+        string queryCommand = " SELECT * FROM Tbl_Data_Int Where ID = ?";
         List<Tbl_Data_Int> db = dbManager.Query<Tbl_Data_Int>(queryCommand, id);
         if (db.Count >= 1)
         {
@@ -955,8 +955,8 @@ public class ORMAccess : MonoBehaviour
     }
 
     /// <summary>
-    /// Has no dbManager null check, unlike the other methods. Matches on item and category only, so
-    /// every row of that item gets these values.
+    /// Has no dbManager null check, unlike the other methods. Matches on item, category and identity
+    /// number, so only this row gets these values.
     /// </summary>
     public void UpdateDataItemOrder(Tbl_User_Item item)
     {
@@ -965,8 +965,8 @@ public class ORMAccess : MonoBehaviour
             return;
         }
 
-        string queryCommand = " Update Tbl_User_Item set use_flag = ?, state01 = ?, state02 = ?, state06 = ?, state07 = ?, state08 = ?, state09 = ?, state10 = ? WHERE item_id = ? and category_id = ?";
-        dbManager.Execute(queryCommand, item.use_flag, item.state01, item.state02, item.state06, item.state07, item.state08, item.state09, item.state10, item.item_id, item.category_id);
+        string queryCommand = " Update Tbl_User_Item set use_flag = ?, state01 = ?, state02 = ?, state06 = ?, state07 = ?, state08 = ?, state09 = ?, state10 = ? WHERE item_id = ? and category_id = ? and state03 = ?";
+        dbManager.Execute(queryCommand, item.use_flag, item.state01, item.state02, item.state06, item.state07, item.state08, item.state09, item.state10, item.item_id, item.category_id, item.state03);
     }
 
     /// <summary>
