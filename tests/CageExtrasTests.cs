@@ -637,7 +637,7 @@ public class CageExtrasTests : CageHost
 		// Let go, it stays where it was put, under the board.
 		EngineHost.RunFrames(10);
 		Assert.Equal(200f, card.transform.position.x, 1);
-		Assert.True(card.transform.parent.IsChildOf(board.transform));
+		Assert.Same(board.transform, card.transform.parent);
 		NoExceptions();
 	}
 

@@ -40,7 +40,8 @@ namespace ObveZa.MonoBehaviour.Finger {
 				// The Lerp factor is deltaTime * speed. At speed 10 and 60 fps, each frame closes
 				// about a sixth of the remaining gap.
 				offset.transform.position = Vector3.Lerp(offset.transform.position, finishPosition, Time.deltaTime * speed);
-				if(Mathf.Abs(Vector3.Distance(offset.transform.position, -finishPosition)) <= 0.01f) {
+				// It settles only once the finger is lifted, as MouseFlick waits for the button.
+				if(Input.touchCount < index + 1 && Mathf.Abs(Vector3.Distance(offset.transform.position, finishPosition)) <= 0.01f) {
 					// The original parent is restored before offset is destroyed, so this object
 					// is not destroyed along with it.
 					gameObject.transform.parent = offset.transform.parent;
@@ -98,7 +99,7 @@ namespace ObveZa.MonoBehaviour.Finger {
 
 			offset.transform.position = Vector3.Lerp(offset.transform.position, finishPosition, Time.deltaTime * speed);
 
-			if(!Input.GetMouseButton(0) && Mathf.Abs(Vector3.Distance(offset.transform.position, -finishPosition)) <= 0.01f) {
+			if(!Input.GetMouseButton(0) && Mathf.Abs(Vector3.Distance(offset.transform.position, finishPosition)) <= 0.01f) {
 				gameObject.transform.parent = offset.transform.parent;
 				Destroy(offset);
 			}
