@@ -146,14 +146,18 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 			if(parameter.IsNullOrEmpty()) { return; }
 			if(post == null) { return; }
 			for(int i = 0; i < parameter.Length; i++) {
-				if(string.IsNullOrEmpty(parameter[i]) || (post.ContainsKey(parameter[i]) == false) || post[parameter[i]] == null) {
+				if(string.IsNullOrEmpty(parameter[i]) || (post.ContainsKey(parameter[i]) == false)) {
 					continue;
 				}
 				else {
 					post.Remove(parameter[i]);
 				}
 			}
-			DictionaryToWWWForm(ref form, ref post, parameter);
+			if(post.Count == 0) { form = null; return; }
+			form = new WWWForm();
+			foreach(string key in post.Keys) {
+				form.AddField(key, post[key] ?? string.Empty);
+			}
 		}
 
 		/// <summary>
