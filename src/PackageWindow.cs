@@ -28,6 +28,14 @@ public class PackageWindow : MonoBehaviour
         {
             packageButton.SetActive(true);
             salePackBase.gameObject.SetActive(true);
+            for (int i = 0; i < salePackList.Count; i++)
+            {
+                if (salePackList[i] != null)
+                {
+                    Destroy(salePackList[i].gameObject);
+                }
+            }
+            salePackList.Clear();
             int listCount = 0;
             for (int i = 0; i < DiamondShop.saleList.Count; i++)
             {
