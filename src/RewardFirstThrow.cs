@@ -12,7 +12,7 @@ public class RewardFirstThrow : MonoBehaviour {
 
     //各URL
     //初回起動時データ登録
-    public const string URL_INSERT_CF_APP_INSTALL_DATA = "http://203.0.113.10:8080a/CFReward/rest/user/insert_install_info";
+    public const string URL_INSERT_CF_APP_INSTALL_DATA = "http://203.0.113.10:8080/CFReward/rest/user/insert_install_info";
 
     //共通キー設定
     //インストール時のキー
