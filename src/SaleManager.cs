@@ -540,9 +540,9 @@ public class SaleManager : MonoBehaviour
 
             for (int i = 0, iMax = this.itemInfoList.Count; i < iMax; i++) {
                 if (this.itemInfoList[i] == null) { continue; }
-                // Outside Food, a positive itemNum is passed as the item number; for Food the item
-                // number is kept and itemNum is the count.
-                int itemNo = this.itemInfoList[i].itemNum > 0
+                // A counted category gets a positive itemNum as its amount; an item keeps its
+                // number, and for Food a positive itemNum is the count.
+                int itemNo = this.itemInfoList[i].itemNum > 0 && !BuyDiamondWindow.HasItemId(this.itemInfoList[i].category)
                     ? this.itemInfoList[i].itemNum
                     : this.itemInfoList[i].itemNo;
                 int itemNum = 1;
@@ -554,7 +554,9 @@ public class SaleManager : MonoBehaviour
                     }
                 }
 
-                this.buyDiamondButtonDummy.AddItem(this.itemInfoList[i].category, itemNo);
+                for (int n = 0; n < itemNum; n++) {
+                    this.buyDiamondButtonDummy.AddItem(this.itemInfoList[i].category, itemNo);
+                }
                 if (checkList.Count > i) {
                     checkList[i] = (int)this.itemInfoList[i].category;
                 }

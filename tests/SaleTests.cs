@@ -321,6 +321,8 @@ public class SaleTests : TestHost
 		SaveData.PlayerData data = SaveData.instance.data;
 		data.level = 3;
 		data.diamondPoint = 400;
+		// One bird: the count is not its number.
+		server.Data["mstSale"][0]["item_info"] = "41_2_1,51_1_0";
 		LoadSale();
 
 		// The server's sale (for level 3 and up): its button, prices and items.
