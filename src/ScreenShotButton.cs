@@ -51,7 +51,7 @@ public class ScreenShotButton : MonoBehaviour
 	}
 	string AbsolutePath
 	{
-		get { return AbsoluteFolderPath + "/" + fileName; }
+		get { return (Application.platform == RuntimePlatform.Android) ? (AbsoluteFolderPath + "/" + fileName) : (Application.persistentDataPath + "/" + fileName); }
 	}
 	bool click;
 	void OnClick()
