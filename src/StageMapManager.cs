@@ -175,7 +175,7 @@ public class StageMapManager : MonoBehaviour
 				Vector3 localPosition = this.stageSelectMapBgList[0].transform.localPosition;
 				localPosition.y = (float)i * offset;
 				stageSelectMapBg.transform.localPosition = localPosition;
-				stageSelectMapBg.bgNo = (bgIndex + i);
+				stageSelectMapBg.bgNo = i;
 				stageSelectMapBg.bgName = StageMapManager.CurrentStageMap.bgName;
 				if (EventRankingManager.CheckChangeSprite())
 				{
