@@ -417,10 +417,12 @@ public class StationaryMove : MonoBehaviour
 
     private void TouchEventMove()
     {
+        count = 0;
     }
 
     private void TouchEventUp()
     {
+        count = 0;
     }
 
     private void UpdatePositionDatabase()
