@@ -12,6 +12,7 @@ public class TapjoyPlacement : MonoBehaviour
 	/// exchange state.
 	/// </summary>
 	private static bool Exchange;
+	private static int ExchangePoints;
 	private static bool Request;
 	public static bool Show;
 	private static TJPlacement Placement = null;
@@ -136,6 +137,7 @@ public class TapjoyPlacement : MonoBehaviour
 		if(tapPoints > 0)
 		{
 			Exchange = true;
+			ExchangePoints = tapPoints;
 			// Diamonds are credited locally right away, without waiting for the spend response.
 			Tapjoy.SpendCurrency(tapPoints);
 			// Old values are kept so the log carries before and after; 10 points on 50 diamonds
@@ -175,5 +177,14 @@ public class TapjoyPlacement : MonoBehaviour
 	public void HandleSpendCurrencyResponseFailure(string error)
 	{
 		Debug.Log("C#: HandleSpendCurrencyResponseFailure: " + error);
+		if(Exchange == true)
+		{
+			// The tap points were not spent, so the local credit is taken back.
+			SaveData.instance.data.diamondPoint -= ExchangePoints;
+			SaveData.instance.data.tapJoyPoints -= ExchangePoints;
+			SaveData.instance.Save();
+			ExchangePoints = 0;
+			Exchange = false;
+		}
 	}
 }
