@@ -270,6 +270,8 @@ public class WeeklyEventRankingManager : MonoBehaviour
 			break;
 		case "Star":
 			if (tabMode == TabMode.Star) return;
+			tabMode = TabMode.Star;
+			hideOtherTab(rankTabSprite.gameObject);
 			InitPanel();
 			LoadWebDataStar();
 			break;
@@ -342,7 +344,10 @@ public class WeeklyEventRankingManager : MonoBehaviour
 	void LoadWebDataSuccess(JsonOperation jo)
 	{
 		rankList = jo.GetJson<RankListEvent>();
-		if (rankList == null) return;
+		if (rankList == null) {
+			LoadWebDataFailure(jo);
+			return;
+		}
 		successTime = System.DateTime.Now;
 		SetRankingData();
 	}
@@ -499,7 +504,10 @@ public class WeeklyEventRankingManager : MonoBehaviour
 	void LoadWebDataRewardSuccess(JsonOperation jo = null)
 	{
 		eventReward = jo.GetJson<EventReward>();
-		if (eventReward == null) return;
+		if (eventReward == null) {
+			LoadWebDataRewardFailure(jo);
+			return;
+		}
 		CreateRewardIndex(eventReward);
 		SetGiftTab();
 	}
