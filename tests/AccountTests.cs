@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J9 support mail (ContactManager), J10 naming (NameInputWindow, InputName, UIInputCheckIllegal), J11 notice (InformationManager).</summary>
+/// <summary>Support mail (ContactManager), naming (NameInputWindow, InputName, UIInputCheckIllegal), notice (InformationManager).</summary>
 public class AccountTests : TestHost
 {
 	readonly string serverUrl;
@@ -24,7 +24,7 @@ public class AccountTests : TestHost
 		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
-	#region J9 support mail
+	#region Support mail
 
 	/// <summary>The contact form: category popup with its label, the Gmail input, the description and error labels.</summary>
 	static ContactManager ContactForm()
@@ -104,7 +104,7 @@ public class AccountTests : TestHost
 
 	#endregion
 
-	#region J10 naming
+	#region Naming
 
 	/// <summary>The name window with its input (which refuses some characters), the label that shows what is typed, and the suggestion button.</summary>
 	static NameInputWindow NameWindow(out UILabel shown, bool catName = false, GuildManager guild = null)
@@ -231,7 +231,7 @@ public class AccountTests : TestHost
 
 	#endregion
 
-	#region J11 notice
+	#region Notice
 
 	/// <summary>The title's notice: its window, labels and the buttons beside it.</summary>
 	static InformationManager Notice()

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J42 the achievements (AchieveManager, AchieveBase, AchiveUnlockManage), J43 the records and trophies (RecordManager).</summary>
+/// <summary>The achievements (AchieveManager, AchieveBase, AchiveUnlockManage), the records and trophies (RecordManager).</summary>
 public class AchievementTests : TestHost
 {
 

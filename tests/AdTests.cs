@@ -6,7 +6,7 @@ using TapjoyUnity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J50: ads (banner layout, title ad, the Tapjoy and CA Reward offer walls); J51: analytics.</summary>
+/// <summary>Ads (banner layout, title ad, the Tapjoy and CA Reward offer walls); analytics.</summary>
 public class AdTests : TestHost
 {
 

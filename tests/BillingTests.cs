@@ -5,7 +5,7 @@ using TapjoyUnity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J49: in-app purchase through a buy button (BillingControllerCustom), the store stand-in and the billing report.</summary>
+/// <summary>In-app purchase through a buy button (BillingControllerCustom), the store stand-in and the billing report.</summary>
 public class BillingTests : TestHost
 {
 

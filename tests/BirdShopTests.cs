@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J35 and J36 in the Cage scene: the bird shop (BirdShop, BirdItem, BirdBuyWindow) with the
+/// In the Cage scene: the bird shop (BirdShop, BirdItem, BirdBuyWindow) with the
 /// capacity raise, the ticket bird shop (TicketExchangeWindow), and the decoration shop with its
 /// warehouse (DecorationShopManager, DecorationShopItem, DecorationWarehouseItem).
 /// </summary>
@@ -108,7 +108,7 @@ public class BirdShopTests : CageHost
 		return BuyDiamondWindow.GetPossession(BuyDiamondWindow.Category.Cat, id);
 	}
 
-	// ---- J35 ----
+	// ---- Bird shop and ticket exchange ----
 
 	[Fact]
 	public void BirdShopSellsItsBirdsForCoinsOrDiamondsAndLogsEach()
@@ -264,7 +264,7 @@ public class BirdShopTests : CageHost
 		NoExceptions();
 	}
 
-	// ---- J36 ----
+	// ---- Decoration shop and warehouse ----
 
 	MessageWindow decorationWindow;
 

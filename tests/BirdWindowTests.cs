@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J18 bird grid, J20 bird status, J21 skill bird.</summary>
+/// <summary>Bird grid, bird status, skill bird.</summary>
 public class BirdWindowTests : TestHost
 {
 
@@ -29,7 +29,7 @@ public class BirdWindowTests : TestHost
 		return server.Requests.Where(r => r.Route == "history/insertUserAction" && r.Form["action_category"] == category).ToList();
 	}
 
-	#region J18 bird grid
+	#region Bird grid
 
 	[Fact]
 	public void GridShowsOwnedAndLockedBirdsAndATapPutsABirdIntoTheCageAndOut()
@@ -191,7 +191,7 @@ public class BirdWindowTests : TestHost
 
 	#endregion
 
-	#region J20 bird status
+	#region Bird status
 
 	/// <summary>Opens a bird's status as a tap on the bird in the cage does.</summary>
 	static void OpenStatus(BirdCage c, int catNo, int identityNo)
@@ -324,7 +324,7 @@ public class BirdWindowTests : TestHost
 
 	#endregion
 
-	#region J21 skill bird
+	#region Skill bird
 
 	/// <summary>The skill bird's button and list window with its unlock window, as the scene holds them.</summary>
 	static CatSkillSelectWindow SkillWindow(out CatSkillUnlockWindow unlock)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1: from StartManager to "Title" through SceneManager2's fade.</summary>
+/// <summary>From StartManager to "Title" through SceneManager2's fade.</summary>
 public class BootTests : TestHost
 {
 	[Fact]

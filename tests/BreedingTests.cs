@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J19 breeding: the breeding grid, the start, SaveData's countdown, the birth.</summary>
+/// <summary>Breeding: the breeding grid, the start, SaveData's countdown, the birth.</summary>
 public class BreedingTests : TestHost
 {
 

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J17: the cage tutorials, dress-up, effects, visiting, rain, zoom, map touch, flick and the small parts.</summary>
+/// <summary>The cage tutorials, dress-up, effects, visiting, rain, zoom, map touch, flick and the small parts.</summary>
 public class CageExtrasTests : CageHost
 {
 	static string Text(string key)

@@ -477,7 +477,7 @@ public abstract class CageHost : TestHost
 	}
 }
 
-/// <summary>J12 and J13: the Cage scene placing the birds, and stroking or grabbing a bird.</summary>
+/// <summary>The Cage scene placing the birds, and stroking or grabbing a bird.</summary>
 public class CageTests : CageHost
 {
 	[Fact]

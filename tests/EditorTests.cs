@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J30: the stage editor as the host builds its scene ("CreateStage" here; no file names it):
+/// The stage editor as the host builds its scene ("CreateStage" here; no file names it):
 /// CreateStageModeManager with its labels and windows, CreateBlockManager with its cell template,
 /// the palettes, and the try button that sends SendActionTestStage and loads "Stage".
 /// </summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J45: the normal event (EventRankingManager); J46: the weekly event (WeeklyEventRankingManager); J47: the race,
+/// The normal event (EventRankingManager); the weekly event (WeeklyEventRankingManager); the race,
 /// battle and guild event windows opened from the header. All against the game server stand-in.
 /// </summary>
 public class EventTests : TestHost

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J14 and J16: birds using the furniture by themselves; moving, throwing and storing furniture.</summary>
+/// <summary>Birds using the furniture by themselves; moving, throwing and storing furniture.</summary>
 public class FurnitureTests : CageHost
 {
 	[Fact]

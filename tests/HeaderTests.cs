@@ -7,7 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
-/// <summary>J44: the header bar (Header) on the stage map and in the cage; J48: the no-life prompt (NoLifeWindow).</summary>
+/// <summary>The header bar (Header) on the stage map and in the cage; the no-life prompt (NoLifeWindow).</summary>
 public class HeaderTests : TestHost
 {
 

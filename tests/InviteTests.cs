@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J8: the invite reward tiers and entering a friend's invite code (InviteManager).</summary>
+/// <summary>The invite reward tiers and entering a friend's invite code (InviteManager).</summary>
 public class InviteTests : TestHost
 {
 

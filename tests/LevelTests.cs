@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J22 training level and stamina, J24 stamp card, J25 stage-clear unlocks.</summary>
+/// <summary>Training level and stamina, stamp card, stage-clear unlocks.</summary>
 public class LevelTests : TestHost
 {
 
@@ -65,7 +65,7 @@ public class LevelTests : TestHost
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
-	#region J22 training level and stamina
+	#region Training level and stamina
 
 	TrainingLevelManager training;
 	BuyDiamondWindow buyWindow;
@@ -240,7 +240,7 @@ public class LevelTests : TestHost
 
 	#endregion
 
-	#region J24 stamp card
+	#region Stamp card
 
 	StampManager stamps;
 
@@ -377,7 +377,7 @@ public class LevelTests : TestHost
 
 	#endregion
 
-	#region J25 stage-clear unlocks
+	#region Stage-clear unlocks
 
 	UnlockManager unlock;
 

@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J40 the daily login bonus (LoginBonus), J41 the gift box (GiftWinodw, GiftIndex).</summary>
+/// <summary>The daily login bonus (LoginBonus), the gift box (GiftWinodw, GiftIndex).</summary>
 public class LoginBonusTests : TestHost
 {
 

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J15: a caged bird's needs, meeting them, sickness and medicine, the prompt for missing furniture.</summary>
+/// <summary>A caged bird's needs, meeting them, sickness and medicine, the prompt for missing furniture.</summary>
 public class NeedsTests : CageHost
 {
 	[Fact]

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using Shares = SocialConnector.SocialConnector;
 
-/// <summary>J52: screenshot and share; J53: back key and quit; J54: sound and small UI helpers.</summary>
+/// <summary>Screenshot and share; back key and quit; sound and small UI helpers.</summary>
 public class PlatformTests : TestHost
 {
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J27: a tap on a stage icon opens the ready window; items, the play lock and lives, then play into the
+/// A tap on a stage icon opens the ready window; items, the play lock and lives, then play into the
 /// scene "Stage". The stage select is built as in StageSelectTests.
 /// </summary>
 public class ReadyWindowTests : TestHost

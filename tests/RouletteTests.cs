@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J37 the login and ticket roulette, J38 the collection gacha and album, J39 the wheel mini-game.</summary>
+/// <summary>The login and ticket roulette, the collection gacha and album, the wheel mini-game.</summary>
 public class RouletteTests : TestHost
 {
 	// The gacha's built-in table, before a server's list replaces (and empties) it.

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J34: the offers. PackageManager's package from the login bonus with its countdown, PackageWindow's
+/// The offers. PackageManager's package from the login bonus with its countdown, PackageWindow's
 /// sale packs (sold out from PlayerPrefs, bought through the store), SaleManager's diamond sale from the
 /// server's list (conditions, rest time, the purchase and its logs).
 /// </summary>

@@ -5,7 +5,7 @@ using ObveZa.MonoBehaviour.WWW.Json;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J6: the request engine against the game server stand-in.</summary>
+/// <summary>The request engine against the game server stand-in.</summary>
 public class ServerTests : TestHost
 {
 

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J26: the stage select ("StageSelect000") and its map ("StageMap1", "StageMapDifficult1"), as the host
+/// The stage select ("StageSelect000") and its map ("StageMap1", "StageMapDifficult1"), as the host
 /// builds them, entered from the title's mode select. The scene builders here are used by ReadyWindowTests too.
 /// </summary>
 public class StageSelectTests : TestHost

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J7: device transfer with a change code (DeviceChangeCode, Service, MainManager).</summary>
+/// <summary>Device transfer with a change code (DeviceChangeCode, Service, MainManager).</summary>
 public class TransferTests : TestHost
 {
 	readonly string serverUrl;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J29: the stage tutorials (Tutorial.Init at the CountDown's "GameStart", then its Update) on the board.</summary>
+/// <summary>The stage tutorials (Tutorial.Init at the CountDown's "GameStart", then its Update) on the board.</summary>
 public class TutorialTests : StageHost
 {
 	/// <summary>The cells a finger may take hold of.</summary>
