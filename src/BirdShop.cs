@@ -140,7 +140,7 @@ public class BirdShop : MonoBehaviour
         // capacity 2, and so on.
         if (12 > SaveData.instance.data.catTypecapacityCurrent)
         {
-            button.itemType = (BuyDiamondButton.ItemType)(33 + ((int)SaveData.instance.data.catTypecapacityCurrent - 1));
+            button.itemType = (BuyDiamondButton.ItemType)(33 + (SaveData.instance.data.catTypecapacityCurrent - 1));
             button.OpenBuyWindow();
             return;
         }

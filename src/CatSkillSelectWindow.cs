@@ -360,7 +360,7 @@ public class CatSkillSelectWindow : MonoBehaviour
 				{
 					cageFlag = true;
 				}
-				index = (Int32)SaveData.instance.mst_catList[i].stage_no;
+				index = SaveData.instance.mst_catList[i].stage_no;
 				mstCat = SaveData.instance.mst_catList[i];
 				break;
 			}

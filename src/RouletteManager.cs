@@ -645,7 +645,7 @@ public class RouletteManager : MonoBehaviour {
 
                 // The prize table is loaded lazily the first time it is needed and then shared
                 // through the static list.
-                if((object)roulette_list == null || roulette_list.Count <= 0)
+                if(roulette_list == null || roulette_list.Count <= 0)
                 {
                     roulette_list = LoginBonus.DeserializeRouletteList<List<RouletteList>>();
                 }
@@ -667,7 +667,7 @@ public class RouletteManager : MonoBehaviour {
         lastObj.SetActive(false);
 
 
-        if((object)roulette_list == null || roulette_list.Count <= 0)
+        if(roulette_list == null || roulette_list.Count <= 0)
         {
             roulette_list = LoginBonus.DeserializeRouletteList<List<RouletteList>>();
         }

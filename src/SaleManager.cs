@@ -566,7 +566,7 @@ public class SaleManager : MonoBehaviour
             this.SaveUserSale(this.sale.id, true, false, false);
             // The diamond balance before and after the purchase is rebuilt by adding the price
             // back.
-            BuyDiamondWindow.SendUserItemsData(59, 0, 0, checkList[0], checkList[1], checkList[2], (int)this.money,
+            BuyDiamondWindow.SendUserItemsData(59, 0, 0, checkList[0], checkList[1], checkList[2], this.money,
                 SaveData.instance.data.diamondPoint + this.money, SaveData.instance.data.diamondPoint);
             int restSeconds = this.saleRestTime != null ? (int)this.saleRestTime.restTime : 0;
             // The timer entry is removed after its remaining seconds are taken for the report.

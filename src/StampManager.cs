@@ -53,7 +53,7 @@ public class StampManager : MonoBehaviour {
 
 		// Integer division gives the count of filled icons, e.g. 8 points / 3 = 2 icons, and icon
 		// index 2 shows the 2/3 progress label.
-		int point = (int)(stampPoint/stamppoint);
+		int point = stampPoint/stamppoint;
 		for (int i=0; i<stampIconList.Count; i++) {
 			stampIconList[i].StampFlag ((i+1 <= point));
 			stampIconList[i].circle.gameObject.SetActive (false);

@@ -173,7 +173,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 					form.AddField(key, string.Empty);
 					continue;
 				}
-				form.AddField(key, (string)post[key]);
+				form.AddField(key, post[key]);
 			}
 		}
 
