@@ -283,7 +283,7 @@ public class EventRankingManager : MonoBehaviour
 
 	private int topIndex;
 
-	private Vector3 offset = new Vector3(0f, -90f, 0f);
+	private Vector3 offset = new Vector3(0f, EventRankingManager.indexHeight, 0f);
 
 	private Vector3 oldPnaelPosition = default(Vector3);
 
@@ -346,7 +346,7 @@ public class EventRankingManager : MonoBehaviour
 	/// </summary>
 	public static bool CheckChangeSprite()
 	{
-		return EventRankingManager.EventDesignNo != 0 && 7 >= EventRankingManager.EventDesignNo;
+		return EventRankingManager.EventDesignNo != 0 && EventRankingManager.haveEventSprite >= EventRankingManager.EventDesignNo;
 	}
 
 	private void Start()
@@ -389,9 +389,9 @@ public class EventRankingManager : MonoBehaviour
 		this.touchFlag = true;
 		if (EventRankingManager.eventRankList != null)
 		{
-			// A cached list older than 600 seconds (reloadTime) is dropped. A list fetched 11
+			// A cached list older than reloadTime (600 seconds) is dropped. A list fetched 11
 			// minutes ago is requested again.
-			if ((DateTime.Now - EventRankingManager.successTime).TotalSeconds > 600.0)
+			if ((DateTime.Now - EventRankingManager.successTime).TotalSeconds > EventRankingManager.reloadTime)
 			{
 				EventRankingManager.eventRankList = null;
 			}
@@ -427,9 +427,9 @@ public class EventRankingManager : MonoBehaviour
 		// At most RankMax (20) rows are built. Further entries are shown by Switch reusing these
 		// rows.
 		this.rankNum = EventRankingManager.eventRankList.EventUserRankDtoList.Length;
-		if (this.rankNum > 20)
+		if (this.rankNum > EventRankingManager.RankMax)
 		{
-			this.rankNum = 20;
+			this.rankNum = EventRankingManager.RankMax;
 		}
 		for (int index2 = 0; index2 < this.rankNum; index2++)
 		{
@@ -453,7 +453,7 @@ public class EventRankingManager : MonoBehaviour
 				}
 				this.vecTemp = this.indexList[index2].transform.localPosition;
 				// Rows are 90 units apart. Entry 3 sits 270 below the template.
-				this.vecTemp.y = this.indexOriginal.transform.localPosition.y + (float)index2 * -90f;
+				this.vecTemp.y = this.indexOriginal.transform.localPosition.y + (float)index2 * EventRankingManager.indexHeight;
 				this.indexList[index2].transform.localPosition = this.vecTemp;
 			}
 		}
@@ -934,7 +934,7 @@ public class EventRankingManager : MonoBehaviour
 				rewardIndex.transform.localScale = this.rewardIndexOriginal.transform.localScale;
 				// Rows are spaced 105 units apart by the number already added, so null entries
 				// leave no gap. The third row sits 210 below the template.
-				rewardIndex.transform.localPosition = this.rewardIndexOriginal.transform.localPosition + Vector3.down * 105f * this.rewardIndexList.Count;
+				rewardIndex.transform.localPosition = this.rewardIndexOriginal.transform.localPosition + Vector3.down * EventRankingManager.rewardIndexHeight * this.rewardIndexList.Count;
 				rewardIndex.gameObject.SetActive(true);
 				rewardIndex.id = data.EventRewardBeanList[i].id;
 				rewardIndex.presentType = data.EventRewardBeanList[i].presentCatId;

@@ -375,7 +375,7 @@ public class StageMapManager : MonoBehaviour
 			StageIconPack component = original.GetComponent<StageIconPack>();
 			// This writes to the loaded prefab asset itself, not to a copy. Each instance made
 			// from it then starts at 25 stages per pack.
-			component.startStageNo = (stageNo - 1) * 25;
+			component.startStageNo = (stageNo - 1) * NormalStageNum;
 			this.stageIconPrefabList[stageNo - 1] = component;
 		}
 	}
@@ -492,7 +492,7 @@ public class StageMapManager : MonoBehaviour
 					stageIcon = (StageIcon)UnityEngine.Object.Instantiate(this.stageIconManager.stageIconList[k]);
 					stageIcon.transform.parent = this.stageIconManager.stageIconList[k].transform.parent;
 					stageIcon.transform.localScale = this.stageIconManager.stageIconList[k].transform.localScale;
-					stageIcon.transform.localPosition = this.stageIconManager.stageIconList[k].transform.localPosition + Vector3.up * (float)i * 560f;
+					stageIcon.transform.localPosition = this.stageIconManager.stageIconList[k].transform.localPosition + Vector3.up * (float)i * CopyOffsetY;
 					stageIcon.stageIndex = num5;
 					stageIcon.name = stageIcon.stageIndex.ToString();
 					stageIcon.imageIndex = offset;
