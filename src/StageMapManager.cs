@@ -130,7 +130,7 @@ public class StageMapManager : MonoBehaviour
 		this.curBgIndexOld = bgIndex;
 
 		// Stage背景設定
-		bool flag = false;
+		bool clamped = false;
 		if ((this.stageIconParentList.Count != 0))
 		{
 			// Stageアイコン引き継ぎ
@@ -144,11 +144,11 @@ public class StageMapManager : MonoBehaviour
 			{
 				// 現在のステージがmapのいくつ目かを調べている
 				currentBgIndex--;
-				flag = true;
+				clamped = true;
 			}
 			// This runs only when no clamp happened. Starting one page early from index 3 on keeps
 			// the page below the current one loaded, so scrolling down does not show a gap.
-			if (!flag && currentBgIndex >= 3)
+			if (!clamped && currentBgIndex >= 3)
 			{
 				currentBgIndex--;
 			}
@@ -254,29 +254,29 @@ public class StageMapManager : MonoBehaviour
 					}
 
 					// Makes sure the two packs above the new page exist. The check is "> mapNum",
-					// not ">= mapNum", so num3 can equal mapNum. Keep the bounds of
+					// not ">= mapNum", so packIndex can equal mapNum. Keep the bounds of
 					// stageIconCreatedArray and stageIconParentList in mind before changing this
 					// limit.
 					for (int j = 0, k = 2; j < k; j++)
 					{
-						int num3 = (this.curBgIndex + 1) + j;
-						if (num3 > this.mapNum)
+						int packIndex = (this.curBgIndex + 1) + j;
+						if (packIndex > this.mapNum)
 						{
 							continue;
 						}
-						if (!this.stageIconCreatedArray[num3])
+						if (!this.stageIconCreatedArray[packIndex])
 						{
 							StageIconCreater item = UnityEngine.Object.Instantiate(this.stageIconCreaterBase);
-							this.StageIconPrefabLoad(num3 + 1);
-							item.stageIconPack = this.stageIconPrefabList[num3];
+							this.StageIconPrefabLoad(packIndex + 1);
+							item.stageIconPack = this.stageIconPrefabList[packIndex];
 							item.transform.parent = this.stageIconManager.transform;
 							item.transform.localScale = Vector3.one;
 							// 800 * 1.6666666 is about 1333: one page height in the icon manager's
 							// local units. This assumes stageIconManager is scaled by about 0.6.
-							item.transform.localPosition = Vector3.up * 800f * 1.6666666f * (float)num3;
+							item.transform.localPosition = Vector3.up * 800f * 1.6666666f * (float)packIndex;
 							item.gameObject.SetActive(true);
-							this.stageIconParentList[num3] = item.gameObject;
-							this.stageIconCreatedArray[num3] = true;
+							this.stageIconParentList[packIndex] = item.gameObject;
+							this.stageIconCreatedArray[packIndex] = true;
 						}
 					}
 
@@ -307,25 +307,25 @@ public class StageMapManager : MonoBehaviour
 
 					for (int j = 0, k = 2; j < k; j++)
 					{
-						int num4 = this.curBgIndex - j;
-						if (num4 < 0)
+						int packIndex = this.curBgIndex - j;
+						if (packIndex < 0)
 						{
 							continue;
 						}
-						if (!this.stageIconCreatedArray[num4])
+						if (!this.stageIconCreatedArray[packIndex])
 						{
 							StageIconCreater item = UnityEngine.Object.Instantiate(this.stageIconCreaterBase);
-							this.StageIconPrefabLoad(num4 + 1);
-							item.stageIconPack = this.stageIconPrefabList[num4];
+							this.StageIconPrefabLoad(packIndex + 1);
+							item.stageIconPack = this.stageIconPrefabList[packIndex];
 							item.transform.parent = this.stageIconManager.transform;
 							item.transform.localScale = Vector3.one;
-							item.transform.localPosition = Vector3.up * 800f * 1.6666666f * (float)num4;
+							item.transform.localPosition = Vector3.up * 800f * 1.6666666f * (float)packIndex;
 							item.gameObject.SetActive(true);
 							// Packs created while scrolling downward are marked with backFlag. The
 							// forward branch never sets this flag.
 							item.backFlag = true;
-							this.stageIconParentList[num4] = item.gameObject;
-							this.stageIconCreatedArray[num4] = true;
+							this.stageIconParentList[packIndex] = item.gameObject;
+							this.stageIconCreatedArray[packIndex] = true;
 						}
 					}
 					// This mirrors the upward branch: the pack two pages above the old index is
@@ -468,32 +468,32 @@ public class StageMapManager : MonoBehaviour
 
 	private void OldInitStageIcon()
 	{
-		int num = StageMapManager.CurrentStageMap.stageMax * WorldManager.GetWorldNumber();
+		int stagesBefore = StageMapManager.CurrentStageMap.stageMax * WorldManager.GetWorldNumber();
 		// This gives a 1-based image index that cycles through frameMax images. Example: stageMax
-		// 50 and world 3 give num 150, then 150 / 50 % 8 + 1 = 4.
-		int offset = num / StageMapManager.CurrentStageMap.imageMax % StageMapManager.CurrentStageMap.frameMax + 1;
+		// 50 and world 3 give stagesBefore 150, then 150 / 50 % 8 + 1 = 4.
+		int offset = stagesBefore / StageMapManager.CurrentStageMap.imageMax % StageMapManager.CurrentStageMap.frameMax + 1;
 
 		StageIcon stageIcon = null;
 		this.oldStageIconList.Clear();
 
 		int stageTotal = WorldManager.GetStageTotal();
-		int num4 = (stageTotal > StageMapManager.CurrentStageMap.stageMax) ? StageMapManager.CurrentStageMap.stageMax : stageTotal;
-		int num5 = 0;
+		int stageCount = (stageTotal > StageMapManager.CurrentStageMap.stageMax) ? StageMapManager.CurrentStageMap.stageMax : stageTotal;
+		int stageNo = 0;
 		// This is a ceiling division. Example: 50 stages with 20 template icons repeat the
 		// template 3 times, and each repeat is raised by 560.
-		for (int i = 0, j = (num4 - 1) / this.stageIconManager.stageIconList.Count + 1; i < j; i++)
+		for (int i = 0, j = (stageCount - 1) / this.stageIconManager.stageIconList.Count + 1; i < j; i++)
 		{
 			for (int k = 0, l = this.stageIconManager.stageIconList.Count; k < l; k++)
 			{
 				if (this.stageIconManager.stageIconList[k] == null) { continue; }
-				num5 = k + 1 + num + i * this.stageIconManager.stageIconList.Count;
-				if (num5 <= stageTotal)
+				stageNo = k + 1 + stagesBefore + i * this.stageIconManager.stageIconList.Count;
+				if (stageNo <= stageTotal)
 				{
 					stageIcon = (StageIcon)UnityEngine.Object.Instantiate(this.stageIconManager.stageIconList[k]);
 					stageIcon.transform.parent = this.stageIconManager.stageIconList[k].transform.parent;
 					stageIcon.transform.localScale = this.stageIconManager.stageIconList[k].transform.localScale;
 					stageIcon.transform.localPosition = this.stageIconManager.stageIconList[k].transform.localPosition + Vector3.up * (float)i * CopyOffsetY;
-					stageIcon.stageIndex = num5;
+					stageIcon.stageIndex = stageNo;
 					stageIcon.name = stageIcon.stageIndex.ToString();
 					stageIcon.imageIndex = offset;
 					stageIcon.stageSelectManager = StageMapManager.stageSelectManager;
@@ -520,24 +520,24 @@ public class StageMapManager : MonoBehaviour
 	private void InitTouchMovePos()
 	{
 		StageMapManager.stageSelectManager.targetStageIcon = null;
-		int num = WorldManager.GetStageNumber();
+		int stageNo = WorldManager.GetStageNumber();
 		// After the last stage of the last world is cleared, the stage number can point one past
 		// the total. Going back one keeps it on a real icon.
-		if (WorldManager.GetStageTotal() == WorldManager.GetStageStarsCount() && WorldManager.GetStageTotal() < num && WorldManager.GetWorldNumber() == (WorldManager.GetStageTotal() - 1) / StageMapManager.CurrentStageMap.stageMax)
+		if (WorldManager.GetStageTotal() == WorldManager.GetStageStarsCount() && WorldManager.GetStageTotal() < stageNo && WorldManager.GetWorldNumber() == (WorldManager.GetStageTotal() - 1) / StageMapManager.CurrentStageMap.stageMax)
 		{
-			num--;
+			stageNo--;
 		}
 
 		if (this.stageIconParentList.Count != 0)
 		{
 			// This indexes the icon list directly and assumes it runs in stage order from stage 1.
-			StageMapManager.stageSelectManager.targetStageIcon = this.stageIconManager.stageIconList[num - 1];
+			StageMapManager.stageSelectManager.targetStageIcon = this.stageIconManager.stageIconList[stageNo - 1];
 		}
 		else
 		{
 			for (int i = 0, j = this.stageIconManager.stageIconList.Count; i < j; i++)
 			{
-				if (this.stageIconManager.stageIconList[i].stageIndex == num)
+				if (this.stageIconManager.stageIconList[i].stageIndex == stageNo)
 				{
 					StageMapManager.stageSelectManager.targetStageIcon = this.stageIconManager.stageIconList[i];
 					break;
@@ -559,18 +559,18 @@ public class StageMapManager : MonoBehaviour
 		}
 		pos.x = 0f;
 		pos *= this.stageIconManager.transform.localScale.x;
-		float num3 = 0f;
+		float lowerY = 0f;
 		if (this.stageIconParentList.Count != 0)
 		{
 			if (this.underSprite)
 			{
 				// The lower bound lets the view reach the bottom of underSprite. The upper bound
 				// matches the cloud height set in Start.
-				num3 = -this.underSprite.height;
+				lowerY = -this.underSprite.height;
 			}
-			if (pos.y < num3)
+			if (pos.y < lowerY)
 			{
-				pos.y = num3;
+				pos.y = lowerY;
 			}
 			if (this.cloudSprite && pos.y > ((float)this.limitStageNo * 800f+ this.cloudSprite.height + CloudOffsetY))
 			{
@@ -596,15 +596,15 @@ public class StageMapManager : MonoBehaviour
 		if (this.oldDraggablePanel != null)
 		{
 			pos.x = 0f;
-			// These two checks together always set y to num3, so this panel ignores the target
+			// These two checks together always set y to lowerY, so this panel ignores the target
 			// icon's height.
-			if (pos.y < num3)
+			if (pos.y < lowerY)
 			{
-				pos.y = num3;
+				pos.y = lowerY;
 			}
-			if (pos.y > num3)
+			if (pos.y > lowerY)
 			{
-				pos.y = num3;
+				pos.y = lowerY;
 			}
 			this.oldDraggablePanel.gameObject.transform.localPosition = pos;
 			Vector4 baseClipRegion = this.oldDraggablePanel.baseClipRegion;
@@ -733,12 +733,12 @@ public class StageMapManager : MonoBehaviour
 
 		this.catIcon.ChangeCatCage();
 		this.catScale = (float)this.catIcon.catSprite.width * this.stageIconManager.transform.localScale.x;
-		float num = this.catScale * 3f;
+		float spread = this.catScale * 3f;
 		this.pos = StageMapManager.stageSelectManager.targetStageIcon.transform.localPosition;
 		// Random.value is in [0, 1], so each axis offset falls between -3 and -1.5 cat widths. The
 		// cat always starts below and to the left of the target.
-		this.pos.x += num * 0.5f * UnityEngine.Random.value - num;
-		this.pos.y += num * 0.5f * UnityEngine.Random.value - num;
+		this.pos.x += spread * 0.5f * UnityEngine.Random.value - spread;
+		this.pos.y += spread * 0.5f * UnityEngine.Random.value - spread;
 		this.pos.z = this.catIcon.transform.localPosition.z;
 		this.catIcon.transform.localPosition = this.pos;
 		if (this.underSprite)
