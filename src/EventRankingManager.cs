@@ -431,30 +431,30 @@ public class EventRankingManager : MonoBehaviour
 		{
 			this.rankNum = EventRankingManager.RankMax;
 		}
-		for (int index2 = 0; index2 < this.rankNum; index2++)
+		for (int entry = 0; entry < this.rankNum; entry++)
 		{
 			// Entries with a score of zero get no row.
-			if (EventRankingManager.eventRankList.EventUserRankDtoList[index2].userValue != 0)
+			if (EventRankingManager.eventRankList.EventUserRankDtoList[entry].userValue != 0)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.indexOriginal.gameObject);
-				gameObject.transform.parent = this.indexOriginal.transform.parent;
-				gameObject.transform.localPosition = this.indexOriginal.transform.localPosition;
-				gameObject.transform.localScale = this.indexOriginal.transform.localScale;
-				this.indexList.Add(gameObject.GetComponent<RankingIndex>());
-				if (EventRankingManager.eventRankList.EventUserRankDtoList[index2] != null)
+				GameObject row = UnityEngine.Object.Instantiate<GameObject>(this.indexOriginal.gameObject);
+				row.transform.parent = this.indexOriginal.transform.parent;
+				row.transform.localPosition = this.indexOriginal.transform.localPosition;
+				row.transform.localScale = this.indexOriginal.transform.localScale;
+				this.indexList.Add(row.GetComponent<RankingIndex>());
+				if (EventRankingManager.eventRankList.EventUserRankDtoList[entry] != null)
 				{
-					this.indexList[index2].name = "Index_" + index2;
-					this.indexList[index2].playerName.text = EventRankingManager.eventRankList.EventUserRankDtoList[index2].userName;
-					this.indexList[index2].rank.text = (index2 + 1).ToString() + "th";
-					this.indexList[index2].date.text = EventRankingManager.eventRankList.EventUserRankDtoList[index2].updateDatetime;
-					this.indexList[index2].point.text = EventRankingManager.eventRankList.EventUserRankDtoList[index2].userValue.ToString() + string.Empty;
-					this.indexList[index2].country.text = EventRankingManager.eventRankList.EventUserRankDtoList[index2].countryCode;
-					this.indexList[index2].countrySprite.spriteName = EventRankingManager.eventRankList.EventUserRankDtoList[index2].countryCode.ToUpper();
+					this.indexList[entry].name = "Index_" + entry;
+					this.indexList[entry].playerName.text = EventRankingManager.eventRankList.EventUserRankDtoList[entry].userName;
+					this.indexList[entry].rank.text = (entry + 1).ToString() + "th";
+					this.indexList[entry].date.text = EventRankingManager.eventRankList.EventUserRankDtoList[entry].updateDatetime;
+					this.indexList[entry].point.text = EventRankingManager.eventRankList.EventUserRankDtoList[entry].userValue.ToString() + string.Empty;
+					this.indexList[entry].country.text = EventRankingManager.eventRankList.EventUserRankDtoList[entry].countryCode;
+					this.indexList[entry].countrySprite.spriteName = EventRankingManager.eventRankList.EventUserRankDtoList[entry].countryCode.ToUpper();
 				}
-				this.vecTemp = this.indexList[index2].transform.localPosition;
+				this.vecTemp = this.indexList[entry].transform.localPosition;
 				// Rows are 90 units apart. Entry 3 sits 270 below the template.
-				this.vecTemp.y = this.indexOriginal.transform.localPosition.y + (float)index2 * EventRankingManager.indexHeight;
-				this.indexList[index2].transform.localPosition = this.vecTemp;
+				this.vecTemp.y = this.indexOriginal.transform.localPosition.y + (float)entry * EventRankingManager.indexHeight;
+				this.indexList[entry].transform.localPosition = this.vecTemp;
 			}
 		}
 		if (EventRankingManager.eventRankList.SelfUserRankDto != null && EventRankingManager.eventRankList.SelfUserRankDto.deviceId != null)
@@ -972,17 +972,17 @@ public class EventRankingManager : MonoBehaviour
 		{
 			return;
 		}
-		string text = string.Empty;
-		string text2 = string.Empty;
+		string rankPrefix = string.Empty;
+		string rankSuffix = string.Empty;
 		if (this.stageEventFlag)
 		{
-			text = LocalizationCustom.Get("469", LocalizationCustom.LocalizeType.Normal);
-			text2 = LocalizationCustom.Get("470", LocalizationCustom.LocalizeType.Normal);
+			rankPrefix = LocalizationCustom.Get("469", LocalizationCustom.LocalizeType.Normal);
+			rankSuffix = LocalizationCustom.Get("470", LocalizationCustom.LocalizeType.Normal);
 		}
 		else
 		{
-			text = LocalizationCustom.Get("626", LocalizationCustom.LocalizeType.Normal);
-			text2 = LocalizationCustom.Get("465", LocalizationCustom.LocalizeType.Normal);
+			rankPrefix = LocalizationCustom.Get("626", LocalizationCustom.LocalizeType.Normal);
+			rankSuffix = LocalizationCustom.Get("465", LocalizationCustom.LocalizeType.Normal);
 		}
 		for (int i = 0; i < this.rewardIndexList.Count; i++)
 		{
@@ -994,18 +994,18 @@ public class EventRankingManager : MonoBehaviour
 					// ptNeededStart to ptNeededEnd.
 					if (this.stageEventFlag)
 					{
-						this.rewardIndexList[i].getRankLabel.text = text + data.EventRewardBeanList[i].ptNeededEnd + text2;
+						this.rewardIndexList[i].getRankLabel.text = rankPrefix + data.EventRewardBeanList[i].ptNeededEnd + rankSuffix;
 					}
 					else
 					{
 						this.rewardIndexList[i].getRankLabel.text = string.Concat(new object[]
 						{
-							text,
+							rankPrefix,
 							data.EventRewardBeanList[i].ptNeededStart,
-							text2,
+							rankSuffix,
 							" ～ ",
 							data.EventRewardBeanList[i].ptNeededEnd,
-							text2
+							rankSuffix
 						});
 					}
 					if (LocalizationCustom.Japanese(LocalizationCustom.LocalizeType.Normal))
@@ -1035,13 +1035,13 @@ public class EventRankingManager : MonoBehaviour
 		}
 		// Movement since the last frame. InitPanel zeroes both the panel position and
 		// oldPnaelPosition, so the first frame after a reset has no movement and recycles nothing.
-		Vector3 b = this.panel.transform.localPosition - this.oldPnaelPosition;
+		Vector3 move = this.panel.transform.localPosition - this.oldPnaelPosition;
 		this.oldPnaelPosition = this.panel.transform.localPosition;
-		if (b.y == 0f)
+		if (move.y == 0f)
 		{
 			return;
 		}
-		RankingIndex[] array = new RankingIndex[this.indexList.Count];
+		RankingIndex[] rows = new RankingIndex[this.indexList.Count];
 		for (int i = 0; i < this.indexList.Count; i++)
 		{
 			if (!(this.indexList[i] == null))
@@ -1051,88 +1051,88 @@ public class EventRankingManager : MonoBehaviour
 				{
 					return;
 				}
-				array[i] = this.indexList[i];
+				rows[i] = this.indexList[i];
 			}
 		}
 		for (int j = 0; j < this.indexList.Count; j++)
 		{
-			GameObject gameObject = null;
-			GameObject gameObject2 = null;
+			GameObject topRow = null;
+			GameObject bottomRow = null;
 			for (int k = 0; k < this.indexList.Count; k++)
 			{
 				if (!(this.indexList[k] == null))
 				{
-					if (gameObject == null || gameObject.transform.localPosition.y < this.indexList[k].transform.localPosition.y)
+					if (topRow == null || topRow.transform.localPosition.y < this.indexList[k].transform.localPosition.y)
 					{
-						gameObject = this.indexList[k].gameObject;
+						topRow = this.indexList[k].gameObject;
 					}
-					if (!(gameObject2 == null) && gameObject2.transform.localPosition.y <= this.indexList[k].transform.localPosition.y)
+					if (!(bottomRow == null) && bottomRow.transform.localPosition.y <= this.indexList[k].transform.localPosition.y)
 					{
 						continue;
 					}
-					gameObject2 = this.indexList[k].gameObject;
+					bottomRow = this.indexList[k].gameObject;
 				}
 			}
-			if (gameObject == null || gameObject2 == null)
+			if (topRow == null || bottomRow == null)
 			{
 				return;
 			}
 			// Rows move downward only while entries remain past the pool. With 25 entries and 20
 			// rows, this allows topIndex to go from 0 up to 5.
-			if (EventRankingManager.eventRankList.EventUserRankDtoList.Length > this.topIndex + this.indexList.Count && b.y > 0f)
+			if (EventRankingManager.eventRankList.EventUserRankDtoList.Length > this.topIndex + this.indexList.Count && move.y > 0f)
 			{
-				if (gameObject.transform.position.y > this.limitTop.transform.position.y)
+				if (topRow.transform.position.y > this.limitTop.transform.position.y)
 				{
 					// offset is (0, -90, 0), the same spacing CreateIndexList uses, so the moved
 					// row takes the next slot below the lowest row.
-					gameObject.transform.localPosition = gameObject2.transform.localPosition + this.offset;
+					topRow.transform.localPosition = bottomRow.transform.localPosition + this.offset;
 					this.topIndex++;
 					continue;
 				}
 			}
 			// Rows move back up only while topIndex is above zero, so the first entry can never
 			// scroll past the top.
-			if (0 < this.topIndex && b.y < 0f && gameObject2.transform.position.y < this.limitBottom.transform.position.y)
+			if (0 < this.topIndex && move.y < 0f && bottomRow.transform.position.y < this.limitBottom.transform.position.y)
 			{
-				gameObject2.transform.localPosition = gameObject.transform.localPosition - this.offset;
+				bottomRow.transform.localPosition = topRow.transform.localPosition - this.offset;
 				this.topIndex--;
 			}
 		}
-		if (array != null || array.Length > 0)
+		if (rows != null || rows.Length > 0)
 		{
 			for (int l = 0; l < this.indexList.Count; l++)
 			{
-				// Sorts rows by descending y, so array[0] is the row on screen that sits highest.
+				// Sorts rows by descending y, so rows[0] is the row on screen that sits highest.
 				for (int m = 0; m < this.indexList.Count - 1; m++)
 				{
-					if (!(array[m] == null) && !(array[m + 1] == null) && array[m].transform.localPosition.y <= array[m + 1].transform.localPosition.y)
+					if (!(rows[m] == null) && !(rows[m + 1] == null) && rows[m].transform.localPosition.y <= rows[m + 1].transform.localPosition.y)
 					{
-						RankingIndex rankingIndex = array[m];
-						array[m] = array[m + 1];
-						array[m + 1] = rankingIndex;
+						RankingIndex rankingIndex = rows[m];
+						rows[m] = rows[m + 1];
+						rows[m + 1] = rankingIndex;
 					}
 				}
 			}
 			// Refills rows from top to bottom with entries topIndex onward. With topIndex 3, the
 			// rows show ranks 4th, 5th and so on.
-			int num = this.topIndex;
-			int num2 = EventRankingManager.eventRankList.EventUserRankDtoList.Length;
-			for (int n = 0; n < array.Length; n++)
+			int entry = this.topIndex;
+			int entryCount = EventRankingManager.eventRankList.EventUserRankDtoList.Length;
+			for (int n = 0; n < rows.Length; n++)
 			{
 				// Stops at the end of the list, so rows past the last entry keep their old text.
-				if (num2 <= num)
+				if (entryCount <= entry)
 				{
 					break;
 				}
-				if (!(array[n] == null) && array[n].gameObject.activeSelf)
+				if (!(rows[n] == null) && rows[n].gameObject.activeSelf)
 				{
-					array[n].playerName.text = EventRankingManager.eventRankList.EventUserRankDtoList[num].userName;
-					array[n].rank.text = (num + 1).ToString() + "th";
-					array[n].date.text = EventRankingManager.eventRankList.EventUserRankDtoList[num].updateDatetime;
-					array[n].point.text = EventRankingManager.eventRankList.EventUserRankDtoList[num].userValue.ToString() + string.Empty;
-					array[n].country.text = EventRankingManager.eventRankList.EventUserRankDtoList[num].countryCode;
-					array[n].countrySprite.spriteName = EventRankingManager.eventRankList.EventUserRankDtoList[num].countryCode.ToUpper();
-					num++;
+					rows[n].playerName.text = EventRankingManager.eventRankList.EventUserRankDtoList[entry].userName;
+					rows[n].rank.text = (entry + 1).ToString() + "th";
+					rows[n].date.text = EventRankingManager.eventRankList.EventUserRankDtoList[entry].updateDatetime;
+					rows[n].point.text = EventRankingManager.eventRankList.EventUserRankDtoList[entry].userValue.ToString() + string.Empty;
+					rows[n].country.text = EventRankingManager.eventRankList.EventUserRankDtoList[entry].countryCode;
+					rows[n].countrySprite.spriteName = EventRankingManager.eventRankList.EventUserRankDtoList[entry].countryCode.ToUpper();
+					entry++;
 				}
 			}
 		}
