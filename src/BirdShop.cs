@@ -97,8 +97,8 @@ public class BirdShop : MonoBehaviour
                         birdItem2.pricetype = mstCatAll[i].price_type;
                         birdItem2.price = mstCatAll[i].price;
                         birdItem2.catType = mstCatAll[i].id;
-                        int num2 = SaveData.instance.oRMAccess.GetCatTypeNum(mstCatAll[i].id).Count;
-                        birdItem2.catNum = num2;
+                        int owned = SaveData.instance.oRMAccess.GetCatTypeNum(mstCatAll[i].id).Count;
+                        birdItem2.catNum = owned;
 
                         birdItem2.detail = LocalizationCustom.Get(mstCatAll[i].detail, LocalizationCustom.LocalizeType.Normal);
                         birdItem2.nameLabel.text = LocalizationCustom.Get("Hamster" + mstCatAll[i].id, LocalizationCustom.LocalizeType.Normal);
@@ -106,10 +106,10 @@ public class BirdShop : MonoBehaviour
                         birdItem2.charaSprite.spriteName = CatManager.GetImageName(mstCatAll[i].id, 1);
                         birdItem2.priceLabel.text = "×" + mstCatAll[i].price;
                         birdItem2.pricetypeSprite.spriteName = ((mstCatAll[i].price_type == 0) ? "coin" : "diamond");
-                        birdItem2.numLabel.text = num2 + "/" + SaveData.instance.data.catTypecapacityCurrent;
-                        birdItem2.plusObj.SetActive(num2 >= SaveData.instance.data.catTypecapacityCurrent);
-                        birdItem2.buyButton.spriteName = ((num2 < SaveData.instance.data.catTypecapacityCurrent) ? "frame_1_5" : "frame_1_6");
-                        birdItem2.maxFlag = (num2 >= SaveData.instance.data.catTypecapacityCurrent);
+                        birdItem2.numLabel.text = owned + "/" + SaveData.instance.data.catTypecapacityCurrent;
+                        birdItem2.plusObj.SetActive(owned >= SaveData.instance.data.catTypecapacityCurrent);
+                        birdItem2.buyButton.spriteName = ((owned < SaveData.instance.data.catTypecapacityCurrent) ? "frame_1_5" : "frame_1_6");
+                        birdItem2.maxFlag = (owned >= SaveData.instance.data.catTypecapacityCurrent);
 
                         birdItemList.Add(birdItem2);
                         // Stops after the first match so a pet is listed at most once even with
@@ -124,12 +124,12 @@ public class BirdShop : MonoBehaviour
         {
             for (int k = 0; k < birdItemList.Count; k++)
             {
-                int num3 = SaveData.instance.oRMAccess.GetCatTypeNum(birdItemList[k].catType).Count;
-                birdItemList[k].catNum = num3;
-                birdItemList[k].numLabel.text = num3 + "/" + SaveData.instance.data.catTypecapacityCurrent;
-                birdItemList[k].buyButton.spriteName = ((num3 < SaveData.instance.data.catTypecapacityCurrent) ? "frame_1_5" : "frame_1_6");
-                birdItemList[k].plusObj.SetActive(num3 >= SaveData.instance.data.catTypecapacityCurrent);
-                birdItemList[k].maxFlag = (num3 >= SaveData.instance.data.catTypecapacityCurrent);
+                int owned = SaveData.instance.oRMAccess.GetCatTypeNum(birdItemList[k].catType).Count;
+                birdItemList[k].catNum = owned;
+                birdItemList[k].numLabel.text = owned + "/" + SaveData.instance.data.catTypecapacityCurrent;
+                birdItemList[k].buyButton.spriteName = ((owned < SaveData.instance.data.catTypecapacityCurrent) ? "frame_1_5" : "frame_1_6");
+                birdItemList[k].plusObj.SetActive(owned >= SaveData.instance.data.catTypecapacityCurrent);
+                birdItemList[k].maxFlag = (owned >= SaveData.instance.data.catTypecapacityCurrent);
             }
         }
     }

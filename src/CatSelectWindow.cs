@@ -832,16 +832,16 @@ public class CatSelectWindow : MonoBehaviour
 
         List<Mst_Cat> specialMixList = SaveData.instance.oRMAccessMst.GetMstCatStageConditionAll(-3);
 
-        List<MixCat> list2 = new List<MixCat>();
+        List<MixCat> specialMixCats = new List<MixCat>();
         for (int i = 0, j = specialMixList.Count; i < j; i++) {
             if (specialMixList[i] == null) {
                 continue;
             }
-            list2.Add(new MixCat(specialMixList[i].id, specialMixList[i].condition_patterns1));
+            specialMixCats.Add(new MixCat(specialMixList[i].id, specialMixList[i].condition_patterns1));
         }
 
-        for (int i = 0, j = list2.Count; i < j; i++) {
-            if (list2[i] == null) {
+        for (int i = 0, j = specialMixCats.Count; i < j; i++) {
+            if (specialMixCats[i] == null) {
                 continue;
             }
 
@@ -850,7 +850,7 @@ public class CatSelectWindow : MonoBehaviour
                 if (list[k] == null) {
                     continue;
                 }
-                if (list2[i].catNo == list[k].item_id) {
+                if (specialMixCats[i].catNo == list[k].item_id) {
                     if (list[k].state04 == 0 || list[k].state04 >= 90) {
                         findFlag = true;
                         break;
@@ -859,8 +859,8 @@ public class CatSelectWindow : MonoBehaviour
             }
             // The percentage is out of 1000, so 25 gives a 2.5% chance. Only special cats not yet
             // owned as adults can roll. The first one that passes wins, so list order matters.
-            if (!findFlag && Random.Range(0, 1000) < list2[i].percentage) {
-                return list2[i].catNo;
+            if (!findFlag && Random.Range(0, 1000) < specialMixCats[i].percentage) {
+                return specialMixCats[i].catNo;
             }
         }
         return -1;

@@ -192,8 +192,8 @@ public class RouletteManager : MonoBehaviour {
         // 1) rather than jumping to 1 at the start position.
         double rot_z = ToRoundDown(board.transform.localEulerAngles.z, 1);
         if (rot_z == 0d) rot_z = 360d;
-        float num1 = 0f;
-        float num2 = 0f;
+        float sliceStart = 0f;
+        float sliceEnd = 0f;
         // ang is the fraction of a full turn the pointer has passed; at z = 270, ang = 0.25, which
         // falls in the second of four equal segments.
         double ang = 1d - rot_z / 360d;
@@ -204,23 +204,23 @@ public class RouletteManager : MonoBehaviour {
             if(categoryList[i] == null){
                 continue;
             }
-            num1 = num2;
+            sliceStart = sliceEnd;
 
             if(DispPercentageEqualFlag){
-                num2 += eq_rate;
+                sliceEnd += eq_rate;
             }else{
-                num2 += categoryList[i].percentage / 100f;
+                sliceEnd += categoryList[i].percentage / 100f;
             }
             // The last segment is forced to end at 1.0 so float rounding in the running sum can
             // never leave a gap before the full circle.
             if (i == ii - 1)
             {
-                num2 = 1.0f;
+                sliceEnd = 1.0f;
             }
 
             // Boundary values satisfy two adjacent segments; the later index wins because the loop
             // keeps overwriting targetNo.
-            if (ang >= num1 && ang <= num2)
+            if (ang >= sliceStart && ang <= sliceEnd)
             {
                 targetList[i].itemObject.transform.localScale = targetBase.itemObject.transform.localScale * 1.5f;
                 targetNo = i;
@@ -409,8 +409,8 @@ public class RouletteManager : MonoBehaviour {
                 }
             }
 
-            float num1 = 0f;
-            float num2 = 0f;
+            float sliceStart = 0f;
+            float sliceEnd = 0f;
             float eq_rate = GetEqualPercentage(1f);
             double deg = 0d;
             int ii2 = categoryList.Count;
@@ -425,22 +425,22 @@ public class RouletteManager : MonoBehaviour {
                 clone.transform.localPosition = targetBase.transform.localPosition;
                 clone.transform.localScale = targetBase.transform.localScale;
                 clone.transform.localEulerAngles = targetBase.transform.localEulerAngles;
-                num1 = num2;
+                sliceStart = sliceEnd;
                 if(DispPercentageEqualFlag){
-                    num2 += eq_rate;
+                    sliceEnd += eq_rate;
                 }else{
-                    num2 += categoryList[i].percentage / 100f;
+                    sliceEnd += categoryList[i].percentage / 100f;
                 }
                 if (i == ii2 - 1)
                 {
-                    num2 = 1.0f;
+                    sliceEnd = 1.0f;
                 }
                 BuyDiamondWindow.SetSpriteName(clone.itemSprite, categoryList[i].category, categoryList[i].itemId, false);
                 // Each later clone is drawn one depth lower. With fillAmount set to the cumulative
                 // end, each radial fill covers the previous ones, and only its own slice stays
                 // visible.
                 clone.frameSprite.depth = targetBase.frameSprite.depth - i - 1;
-                clone.frameSprite.fillAmount = num2;
+                clone.frameSprite.fillAmount = sliceEnd;
                 if (i % 2 == 1)
                 {
                     clone.frameSprite.color = new Color(188f / 255f, 244f / 255f, 1f);
@@ -448,7 +448,7 @@ public class RouletteManager : MonoBehaviour {
                 clone.itemNum.text = "x" + categoryList[i].itemNum;
                 // Icons are placed at the middle of their slice, offset by 90 degrees, at the
                 // given distance. For example, the first of four equal slices lies at 135 degrees.
-                deg = Math.PI * ((360f * (num1 + ((num2 - num1) / 2f))) + 90f) / 180f;
+                deg = Math.PI * ((360f * (sliceStart + ((sliceEnd - sliceStart) / 2f))) + 90f) / 180f;
                 pos.x = (float)Math.Cos(deg) * distance;
                 pos.y = (float)Math.Sin(deg) * distance;
                 pos.z = 0f;

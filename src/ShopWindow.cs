@@ -135,7 +135,7 @@ public class ShopWindow : MonoBehaviour
         InitTabScrollView();
 
         ShopItem copy     = null;
-        PossessionItem copy2 = null;
+        PossessionItem possessionCopy = null;
         TabItem tabCopy   = null;
         shopItemBase.gameObject.SetActive( true );
        
@@ -195,18 +195,18 @@ public class ShopWindow : MonoBehaviour
 
                 if( possessionItemBase != null )
                 {
-                    copy2                       = Instantiate( possessionItemBase ) as PossessionItem;
-                    copy2.transform.parent      = possessionItemBase.transform.parent;
-                    copy2.transform.localScale  = possessionItemBase.transform.localScale;
-                    copy2.transform.localEulerAngles  = possessionItemBase.transform.localEulerAngles;
-                    copy2.itemType              = itemTypeList[i];
+                    possessionCopy                       = Instantiate( possessionItemBase ) as PossessionItem;
+                    possessionCopy.transform.parent      = possessionItemBase.transform.parent;
+                    possessionCopy.transform.localScale  = possessionItemBase.transform.localScale;
+                    possessionCopy.transform.localEulerAngles  = possessionItemBase.transform.localEulerAngles;
+                    possessionCopy.itemType              = itemTypeList[i];
 
                     pos                         = possessionItemBase.transform.localPosition;
                     // Possession icons run sideways, 90 units apart, and are not kept in any list.
                     pos.x                       += i * possessionDistanceX;
 
-                    copy2.transform.localPosition = pos;
-                    copy2.gameObject.SetActive( true );
+                    possessionCopy.transform.localPosition = pos;
+                    possessionCopy.gameObject.SetActive( true );
                 }
 
             }
