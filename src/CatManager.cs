@@ -2831,9 +2831,8 @@ public class CatManager : MonoBehaviour
     /// <returns></returns>
     public float GetScaleGap()
     {
-        float num = 0.5f;
         // Half the width lost by scaling down. Example: width 100 at scale 0.8 gives 10.
-        return ((catDefaultScaleX - (catDefaultScaleX * CatScale.transform.localScale.x)) * num);
+        return ((catDefaultScaleX - (catDefaultScaleX * CatScale.transform.localScale.x)) * 0.5f);
     }
 
     /// <summary>

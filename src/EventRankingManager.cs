@@ -605,8 +605,7 @@ public class EventRankingManager : MonoBehaviour
 	{
 		this.touchFlag = false;
 		this.selfRank = EventRankingManager.eventRankList.SelfUserRankDto.userRank;
-		int num = 10;
-		this.reloadLabel.text = LocalizationCustom.Get("462", LocalizationCustom.LocalizeType.Normal) + num + LocalizationCustom.Get("463", LocalizationCustom.LocalizeType.Normal);
+		this.reloadLabel.text = LocalizationCustom.Get("462", LocalizationCustom.LocalizeType.Normal) + EventRankingManager.reloadTime / 60 + LocalizationCustom.Get("463", LocalizationCustom.LocalizeType.Normal);
 		if (this.selfRank > 0)
 		{
 			this.selfRankLabel.text = LocalizationCustom.Get("464", LocalizationCustom.LocalizeType.Normal) + " : [0088FF]" + this.selfRank + LocalizationCustom.Get("465", LocalizationCustom.LocalizeType.Normal);

@@ -38,8 +38,7 @@ public class Heart : MonoBehaviour {
 			if (value) {
 				// Setting true only takes effect in the Cage or StageSelect000 scenes and is
 				// dropped elsewhere; setting false always clears it.
-				bool flag = Application.loadedLevelName == "Cage" || Application.loadedLevelName == "StageSelect000";
-				if (flag) {
+				if (Application.loadedLevelName == "Cage" || Application.loadedLevelName == "StageSelect000") {
 					buyHeartAnimeFlag = true; 
 				}
 			} else {

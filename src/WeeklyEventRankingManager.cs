@@ -356,14 +356,12 @@ public class WeeklyEventRankingManager : MonoBehaviour
 	{
 		touchFlag = false;
 		selfRank = rankList.selfRankDto.userRank;
-		int t = 10;
-		reloadLabel.text = LocalizationCustom.Get("462") + t + LocalizationCustom.Get("463");
-		string x = string.Empty;
-		x = LocalizationCustom.Get((lastWeek) ? "55" : "54"); // thisweek = 54 lastweek = 55
+		reloadLabel.text = LocalizationCustom.Get("462") + reloadTime / 60 + LocalizationCustom.Get("463");
+		string week = LocalizationCustom.Get((lastWeek) ? "55" : "54"); // thisweek = 54 lastweek = 55
 		if (selfRank > 0) {
-			selfRankLabel.text = x + LocalizationCustom.Get("625") + " : [FF2962FF]" + selfRank + LocalizationCustom.Get("465");
+			selfRankLabel.text = week + LocalizationCustom.Get("625") + " : [FF2962FF]" + selfRank + LocalizationCustom.Get("465");
 		} else {
-			selfRankLabel.text = x + LocalizationCustom.Get("625") + " : [FF2962FF]" + LocalizationCustom.Get("466");
+			selfRankLabel.text = week + LocalizationCustom.Get("625") + " : [FF2962FF]" + LocalizationCustom.Get("466");
 		}
 		thisWeekLabel.text = LocalizationCustom.Get("54", LocalizationCustom.LocalizeType.Button);
 		lastWeekLabel.text = LocalizationCustom.Get("55", LocalizationCustom.LocalizeType.Button);
