@@ -865,16 +865,16 @@ public class EventRankingManager : MonoBehaviour
 		// The stage event unlocks only when the reward list is not empty and each reward of
 		// category 41 or 51 exists in local master data. It also requires a stage number of 8 or
 		// less.
-		bool flag = EventRankingManager.eventReward.EventRewardBeanList != null && 0 < EventRankingManager.eventReward.EventRewardBeanList.Length;
+		bool playable = EventRankingManager.eventReward.EventRewardBeanList != null && 0 < EventRankingManager.eventReward.EventRewardBeanList.Length;
 		if (EventRankingManager.eventReward.EventRewardBeanList != null)
 		{
 			for (int i = 0; i < EventRankingManager.eventReward.EventRewardBeanList.Length; i++)
 			{
 				if (EventRankingManager.eventReward.EventRewardBeanList[i] != null)
 				{
-					if (EventRankingManager.eventReward.EventRewardBeanList[i].presentCatId == 41 && SaveData.instance.oRMAccessMst.GetMstCat(EventRankingManager.eventReward.EventRewardBeanList[i].presentId) == null)
+					if (EventRankingManager.eventReward.EventRewardBeanList[i].presentCatId == (int)BuyDiamondWindow.Category.Cat && SaveData.instance.oRMAccessMst.GetMstCat(EventRankingManager.eventReward.EventRewardBeanList[i].presentId) == null)
 					{
-						flag = false;
+						playable = false;
 						break;
 					}
 				}
@@ -883,9 +883,9 @@ public class EventRankingManager : MonoBehaviour
 			{
 				if (EventRankingManager.eventReward.EventRewardBeanList[j] != null)
 				{
-					if (EventRankingManager.eventReward.EventRewardBeanList[j].presentCatId == 51 && SaveData.instance.oRMAccessMst.GetDecorationData(EventRankingManager.eventReward.EventRewardBeanList[j].presentId) == null)
+					if (EventRankingManager.eventReward.EventRewardBeanList[j].presentCatId == (int)BuyDiamondWindow.Category.Decoration && SaveData.instance.oRMAccessMst.GetDecorationData(EventRankingManager.eventReward.EventRewardBeanList[j].presentId) == null)
 					{
-						flag = false;
+						playable = false;
 						break;
 					}
 				}
@@ -893,9 +893,9 @@ public class EventRankingManager : MonoBehaviour
 		}
 		if (this.eventStageNo > 8)
 		{
-			flag = false;
+			playable = false;
 		}
-		if (flag)
+		if (playable)
 		{
 			this.playEventButtonLock.SetActive(this.eventPlayLock);
 			this.playEventButtonBreathMove.enabled = !this.eventPlayLock;

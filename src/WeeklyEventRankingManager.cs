@@ -542,22 +542,22 @@ public class WeeklyEventRankingManager : MonoBehaviour
 		eventReward = jo.GetJson<EventReward>();
 		// The play button is unlocked here only when the reward list is non-empty, every category
 		// 41 reward has a master entry from GetMstCat, and eventStageNo is at most 8.
-		bool flag = true;
+		bool playable = true;
 		if (eventReward.eventRewardList == null || eventReward.eventRewardList.Length <= 0) {
-			flag = false;
+			playable = false;
 		} else {
 			for (int i = 0, iMax = eventReward.eventRewardList.Length; i < iMax; i++) {
 				if (eventReward.eventRewardList[i] == null) continue;
-				if (eventReward.eventRewardList[i].presentCatId == 41 && SaveData.instance.oRMAccessMst.GetMstCat(eventReward.eventRewardList[i].presentId) == null) {
-					flag = false;
+				if (eventReward.eventRewardList[i].presentCatId == (int)BuyDiamondWindow.Category.Cat && SaveData.instance.oRMAccessMst.GetMstCat(eventReward.eventRewardList[i].presentId) == null) {
+					playable = false;
 					break;
 				}
 			}
 		}
 		if (eventStageNo > 8) {
-			flag = false;
+			playable = false;
 		}
-		if (flag) {
+		if (playable) {
 			playEventButtonLock.SetActive(eventPlayLock);
 			playEventButtonBreathMove.enabled = !eventPlayLock;
 			playEventButtonCollider.enabled = !eventPlayLock;
