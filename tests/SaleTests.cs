@@ -223,6 +223,11 @@ public class SaleTests : TestHost
 		Assert.Equal(0f, data.saleTimer);
 		EngineHost.RunFrames(30);
 		Assert.False(window.packageWindow.openFlag);
+
+		// The server names the sale again: its packs are listed once.
+		DiamondShop.LoadProductInfo();
+		Assert.True(EngineHost.RunUntil(() => window.packageButton.activeSelf, 600));
+		Assert.Equal(2, window.salePackList.Count);
 		NoExceptions();
 	}
 
