@@ -264,6 +264,15 @@ public class FurnitureTests : CageHost
 		StationaryMove move = cage.bowl.stationaryMove;
 		Vector2 at = ScreenOf(cage.bowl.transform.localPosition);
 
+		// Two short presses with a lift between them do not add up.
+		Hold(at, 0.4f);
+		Release(at);
+		EngineHost.RunFrames(40);
+		Hold(at, 0.4f);
+		Assert.False(move.catchFlag);
+		Release(at);
+		EngineHost.RunFrames(40);
+
 		// Held still for 0.6 s, it is caught and shows half clear.
 		Hold(at, 0.7f);
 		Assert.True(move.catchFlag);
