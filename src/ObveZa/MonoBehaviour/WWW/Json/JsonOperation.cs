@@ -153,11 +153,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 					post.Remove(parameter[i]);
 				}
 			}
-			if(post.Count == 0) { form = null; return; }
-			form = new WWWForm();
-			foreach(string key in post.Keys) {
-				form.AddField(key, post[key] ?? string.Empty);
-			}
+			form = post.Count == 0 ? null : PostToWWWForm(post);
 		}
 
 		/// <summary>
@@ -167,7 +163,11 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 		void DictionaryToWWWForm(ref WWWForm form, ref Dictionary<string,string> post, params string[] paramater) {
 			if(paramater.IsNullOrEmpty()) { Debug.Log("formが設定されていません。"); return; }
 			post = Collection.CollectionToDictionary(ref post, paramater);
-			form = new WWWForm();
+			form = PostToWWWForm(post);
+		}
+
+		static WWWForm PostToWWWForm(Dictionary<string,string> post) {
+			WWWForm form = new WWWForm();
 			foreach(string key in post.Keys) {
 				if(post[key] == null) {
 					form.AddField(key, string.Empty);
@@ -175,6 +175,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 				}
 				form.AddField(key, post[key]);
 			}
+			return form;
 		}
 
 		/// <summary>
