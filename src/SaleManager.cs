@@ -548,7 +548,6 @@ public class SaleManager : MonoBehaviour
                 int itemNum = 1;
 
                 if (this.itemInfoList[i].category == BuyDiamondWindow.Category.Food) {
-                    itemNo = this.itemInfoList[i].itemNo;
                     if (this.itemInfoList[i].itemNum > 0) {
                         itemNum = this.itemInfoList[i].itemNum;
                     }
