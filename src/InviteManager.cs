@@ -361,8 +361,6 @@ public class InviteManager : MonoBehaviour
 
 		for( int i = 0, imax = loadRewardList.reward_list.Count ; i < imax ; ++i )
 		{
-			if( loadRewardList.reward_list[ i ] == null ) continue;
-
 			InviteRewardIndex index = Instantiate( rewardIndexBase ) as InviteRewardIndex;
 			index.transform.parent = draggablePanel.transform;
 			index.transform.localScale = rewardIndexBase.transform.localScale;
