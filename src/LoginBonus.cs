@@ -588,8 +588,6 @@ public class LoginBonus : MonoBehaviour
             {
                 tmpBonus.check.gameObject.SetActive(true);
                 tmpBonus.icon.gameObject.SetActive(false);
-                if(tmpBonus.itemNumFrame != null)
-                    tmpBonus.itemNumFrame.gameObject.SetActive(false);
                 tmpBonus.pointOn();
                 
                 if(tmpBonus.itemNumFrame != null)
