@@ -485,7 +485,7 @@ public class CatSelectWindow : MonoBehaviour
                 continue;
             }
             for (int k = 0, l = SaveData.instance.tbl_user_catList.Count; k < l; k++) {
-                if (SaveData.instance.tbl_user_catList[k].item_id == (i + 1)) {
+                if (SaveData.instance.tbl_user_catList[k].item_id == catNo) {
                     catIconList[i].useFlag = -1;
                     catIconList[i].iconSprite.color = Color.white;
                     return;

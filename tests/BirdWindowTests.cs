@@ -162,6 +162,23 @@ public class BirdWindowTests : TestHost
 	}
 
 	[Fact]
+	public void ABirdTheServerConfirmsAsGotUnlocksItsIcon()
+	{
+		BirdCage.Boot();
+		BirdCage.Give(1);
+		BirdCage.Give(1);
+		var c = BirdCage.Load();
+		// Bird 2's locked icon is third in the grid, after bird 1's two.
+		var icon = c.Icon(2);
+		BirdCage.Give(2);
+		c.cage.CatOpenCommunication(2, 0, 100);
+		string got = LocalizationCustom.Get("314", LocalizationCustom.LocalizeType.Normal);
+		Assert.True(EngineHost.RunUntil(() => c.cage.catOverWindow.text == got, 600));
+		Assert.Equal((int)ORMAccess.UseFlagType.Get, icon.useFlag);
+		Assert.Equal(Color.white, icon.iconSprite.color);
+	}
+
+	[Fact]
 	public void BirdSoldForMoneySellsForDiamondsToo()
 	{
 		BirdCage.Boot();
